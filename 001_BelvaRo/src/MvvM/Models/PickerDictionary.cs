@@ -1,0 +1,19 @@
+using Newtonsoft.Json;
+
+namespace BelvaRo.MvvM.Models
+{
+    /// <summary>
+    /// Maps JSON "Key"/"Value" pairs onto ID and Name; ToString gives the picker text.
+    /// </summary>
+    public class PickerDictionary
+    {
+        [JsonProperty("Key")]
+        public int ID { get; set; }
+        [JsonProperty("Value")]
+        public string Name { get; set; }
+        public override string ToString()
+        {
+            return this.Name;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Threading.Tasks;
+using BelvaRo.Base;
+using Xamarin.Forms;
+using BelvaRo.ServiceManager;
+using Newtonsoft.Json.Linq;
+
+namespace BelvaRo.MvvM.ViewModels.IFB
+{
+    public class IFBDetailsViewModel : BaseViewModel
+    {        
+        public int TransactionId{ get; set; }
+
+        public HtmlWebViewSource WebViewSource { get; set; }
+
+        public IFBDetailsViewModel(int transactionId)
+        {
+            TransactionId = transactionId;
+            // Loading runs in the background, so the constructor returns before the HTML is
+            // fetched; WebViewSource stays null until then.
+            Task.Run(async() =>
+            {
+                IsBusy = true;
+                var json = await BelvaRo.ServiceManager.IFBServiceManager.ViewDetails(transactionId.ToString());
+                // Only CRLF pairs are removed; lone LF or CR characters remain.
+                json = json.Replace("\r\n", "");
+                WebViewSource = new HtmlWebViewSource();
+                WebViewSource.Html = json;
+                // The setter raises no change notification, so bindings update only after this
+                // call.
+                RaisePropertyChanged(() => WebViewSource);
+                IsBusy = false;
+            });
+        }
+    }
+}

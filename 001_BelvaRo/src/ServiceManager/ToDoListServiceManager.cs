@@ -1,0 +1,14 @@
+using BelvaRo.MvvM.Models;
+using BelvaRo.Resources.Strings;
+using BelvaRo.SAL;
+using System.Threading.Tasks;
+
+namespace BelvaRo.ServiceManager
+{
+    public static class ToDoListServiceManager
+    {
+        public static async Task<ToDoList> ReadAllToDoList(string action) {
+            return await ToDoListService.ReadToDoList(action);
+        }
+    }
+}
