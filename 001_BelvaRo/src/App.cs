@@ -18,7 +18,7 @@ using System;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Plugin.Connectivity;
 using Plugin.Connectivity.Abstractions;
 using Xamarin.Forms;

@@ -13,7 +13,6 @@ using BelvaRo.ServiceManager;
 using Xamarin.Forms;
 using BelvaRo.Resx;
 using Xamarin.Forms.Xaml;
-using BelvaRo.ViewModels;
 using System.Collections.Concurrent;
 using BelvaRo.Enums;
 using BelvaRo.Authentication;

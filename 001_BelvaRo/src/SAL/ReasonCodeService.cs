@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using BelvaRo.Authentication;
 using BelvaRo.MvvM.Models.Sites;
 using BelvaRo.Helpers.RestClient;
-using BelvaRo.MvvM.Models.RequestInfo;
 using BelvaRo.MvvM.Models;
 using BelvaRo.MvvM.Models.ReasonCode;
 

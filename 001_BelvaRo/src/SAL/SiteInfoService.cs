@@ -11,7 +11,6 @@ using Xamarin.Forms;
 using BelvaRo.MvvM.Models.Sites;
 using BelvaRo.Helpers.RestClient;
 using BelvaRo.Authentication;
-using BelvaRo.DevelopmentHelper;
 
 namespace BelvaRo.SAL
 {

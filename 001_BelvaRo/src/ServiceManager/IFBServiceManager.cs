@@ -1,7 +1,5 @@
 using BelvaRo.MvvM.Models.IFB;
-using BelvaRo.Resources.Strings;
 using BelvaRo.SAL;
-using BelvaRo.SAL.Entities.IFB;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

@@ -1,6 +1,5 @@
 using BelvaRo.MvvM.Models;
 using BelvaRo.MvvM.Models.ProjectSite;
-using BelvaRo.Resources.Strings;
 using BelvaRo.SAL;
 using System.Collections.Generic;
 using System.Threading.Tasks;

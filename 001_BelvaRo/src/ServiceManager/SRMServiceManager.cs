@@ -1,7 +1,5 @@
 using BelvaRo.MvvM.Models.SRM;
-using BelvaRo.Resources.Strings;
 using BelvaRo.SAL;
-using BelvaRo.SAL.Entities.SRM;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using BelvaRo.MvvM.Models;

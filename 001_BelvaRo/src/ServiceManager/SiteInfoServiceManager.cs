@@ -1,9 +1,7 @@
 using System;
 using System.Threading.Tasks;
-using BelvaRo.Resources.Strings;
 using BelvaRo.SAL;
 using BelvaRo.MvvM.Models.Sites;
-using BelvaRo.MvvM.Models.SiteAttachment;
 
 namespace BelvaRo.ServiceManager
 {

@@ -1,5 +1,4 @@
 using BelvaRo.MvvM.Models;
-using BelvaRo.Resources.Strings;
 using BelvaRo.SAL;
 using System.Threading.Tasks;
 

@@ -1,6 +1,6 @@
 using BelvaRo.Configuration;
 using BelvaRo.Resx;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using System;
 using System.Globalization;
 using Xamarin.Forms;

@@ -15,5 +15,15 @@ namespace BelvaRo.MvvM.Models
         {
             return this.Name;
         }
+
+        /// <summary>
+        /// Milestone status ids, as the status picker lists them.
+        /// </summary>
+        public enum Milestone_Status
+        {
+            Active = 1,
+            OnHold = 2,
+            CancelledNA = 3
+        }
     }
 }

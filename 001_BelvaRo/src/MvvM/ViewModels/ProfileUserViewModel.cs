@@ -1,15 +1,6 @@
 using BelvaRo.Base;
-using BelvaRo.Critiria;
-using BelvaRo.Estimation.Google;
-using BelvaRo.FeedBack;
-using BelvaRo.FormSubmission;
-using BelvaRo.InitiationSubmission;
-using BelvaRo.MvvM.Authentication;
 using BelvaRo.MvvM.Models;
 using BelvaRo.MvvM.Models.Country;
-using BelvaRo.MvvM.Services.DownloadManager;
-using BelvaRo.MvvM.ViewModels.Methods;
-using BelvaRo.MvvM.ViewModels.Validations;
 using BelvaRo.MvvM.Views;
 using BelvaRo.Resx;
 using BelvaRo.ServiceManager;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BelvaRo.Base;
 using BelvaRo.Extensions;
 using BelvaRo.MvvM.Models;
-using BelvaRo.MvvM.Services.ContingencyServices;
 using BelvaRo.MvvM.Views.ReasonCode;
 using BelvaRo.Resx;
 using BelvaRo.ServiceManager;

@@ -1,3 +1,4 @@
+using System;
 using BelvaRo.Base;
 using BelvaRo.MvvM.Models;
 using BelvaRo.Resx;

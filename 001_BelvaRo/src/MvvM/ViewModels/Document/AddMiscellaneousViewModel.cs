@@ -6,7 +6,6 @@ using BelvaRo.Authentication;
 using BelvaRo.Base;
 using BelvaRo.MvvM.Models;
 using BelvaRo.MvvM.Models.Document;
-using BelvaRo.MvvM.Views.DocumentModule;
 using BelvaRo.Resx;
 using BelvaRo.ServiceManager;
 using Plugin.Connectivity;

@@ -1,13 +1,10 @@
 using BelvaRo.Base;
 using BelvaRo.Extensions;
-using BelvaRo.Library;
 using BelvaRo.MvvM.Models;
 using BelvaRo.MvvM.Models.Document;
 using BelvaRo.Resx;
 using BelvaRo.ServiceManager;
-using BelvaRo.Services;
 using BelvaRo.OfflineManager;
-using BelvaRo.Views.Document;
 using GalaSoft.MvvmLight.Views;
 using Newtonsoft.Json;
 using Plugin.Connectivity;

@@ -1,17 +1,14 @@
 using System;
 using System.Net.Http;
 using Acr.UserDialogs;
-using BelvaRo.MobileCore;
 using BelvaRo.MvvM.Models;
 using BelvaRo.MvvM.Models.Document;
 using BelvaRo.Resx;
-using BelvaRo.Services;
 using GalaSoft.MvvmLight;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Plugin.Connectivity;
 using BelvaRo.Base;
-using BelvaRo.MvvM.Models.Uploader;
 using BelvaRo.Extensions;
 using BelvaRo.ServiceManager;
 using BelvaRo.MvvM.Views;

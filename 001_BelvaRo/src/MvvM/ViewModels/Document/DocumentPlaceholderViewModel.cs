@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using BelvaRo.Base;
 using System.Threading.Tasks;
 using BelvaRo.MvvM.Models.Document;
-using BelvaRo.Exceptions;
 using BelvaRo.MvvM.Views.Document;
 using BelvaRo.MvvM.Views;
 

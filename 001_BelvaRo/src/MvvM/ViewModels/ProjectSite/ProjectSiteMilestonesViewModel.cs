@@ -1,5 +1,4 @@
 using BelvaRo.Base;
-using BelvaRo.DependencyServices.AlertNotification;
 using BelvaRo.DependencyServices.DeviceInfo;
 using BelvaRo.Extensions;
 using BelvaRo.MvvM.Models;

@@ -6,7 +6,6 @@ using BelvaRo.Extensions;
 using BelvaRo.MvvM.Models.ProjectSite;
 using BelvaRo.MvvM.Views;
 using BelvaRo.ServiceManager;
-using BelvaRo.Views;
 using Xamarin.Forms;
 
 namespace BelvaRo.MvvM.ViewModels.ProjectSite

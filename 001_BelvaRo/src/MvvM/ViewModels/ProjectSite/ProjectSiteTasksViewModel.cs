@@ -8,7 +8,6 @@ using BelvaRo.MvvM.Views;
 using BelvaRo.MvvM.Views.ProjectSite;
 using BelvaRo.Resx;
 using BelvaRo.ServiceManager;
-using BelvaRo.Views;
 using Xamarin.Forms;
 
 namespace BelvaRo.MvvM.ViewModels.ProjectSite

@@ -14,7 +14,6 @@ using Plugin.Connectivity;
 using Xamarin.Forms;
 using AppResources = BelvaRo.Resx.AppResources;
 using DeviceInfo = BelvaRo.DependencyServices.DeviceInfo.DeviceInfo;
-using NavigationHelper = BelvaRo.Services.NavigationHelper.NavigationHelper;
 
 namespace BelvaRo.MvvM.ViewModels.ReasonCode
 {

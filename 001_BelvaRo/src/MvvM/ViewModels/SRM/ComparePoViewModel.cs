@@ -1,7 +1,6 @@
 using BelvaRo.Base;
 using BelvaRo.Extensions;
 using BelvaRo.MvvM.Models.SRM;
-using BelvaRo.Services;
 using GalaSoft.MvvmLight;
 using System;
 using System.Collections.Generic;

@@ -16,7 +16,6 @@ using BelvaRo.MvvM.Views.SRM;
 using BelvaRo.MvvM.Views.WorkOrder;
 using BelvaRo.Resx;
 using BelvaRo.ServiceManager;
-using BelvaRo.Services;
 using GalaSoft.MvvmLight;
 using Plugin.Connectivity;
 using System;

@@ -3,7 +3,6 @@ using BelvaRo.Extensions;
 using BelvaRo.MvvM.Views;
 using BelvaRo.MvvM.Models;
 using BelvaRo.ServiceManager;
-using BelvaRo.Services;
 using GalaSoft.MvvmLight;
 using Plugin.Connectivity;
 using System;

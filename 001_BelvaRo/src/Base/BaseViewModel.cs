@@ -1,0 +1,58 @@
+using BelvaRo.Extensions;
+using GalaSoft.MvvmLight;
+using Xamarin.Forms;
+
+namespace BelvaRo.Base
+{
+    /// <summary>
+    /// Base of every view model: busy state, the page's navigation (also kept in StaticNavigation
+    /// for view models reached without their page), the tap lock, and the page's lifecycle.
+    /// </summary>
+    public class BaseViewModel : ViewModelBase, ITapLockMixin
+    {
+        bool _IsBusy;
+        public bool IsBusy
+        {
+            get { return _IsBusy; }
+            set
+            {
+                _IsBusy = value;
+                RaisePropertyChanged(() => IsBusy);
+            }
+        }
+
+        INavigation _Navigation;
+        /// <summary>
+        /// Set by the page; the latest one set is also StaticNavigation.
+        /// </summary>
+        public INavigation Navigation
+        {
+            get { return _Navigation; }
+            set
+            {
+                _Navigation = value;
+                StaticNavigation = value;
+            }
+        }
+
+        public static INavigation StaticNavigation { get; set; }
+
+        public TapLockMixinVars TapLockMixinVars { get; set; }
+
+        public virtual void OnAppearing()
+        {
+        }
+
+        public virtual void OnDisappearing()
+        {
+        }
+
+        /// <summary>
+        /// True keeps the page; false lets the platform go back.
+        /// </summary>
+        public virtual bool OnBackButtonPressed()
+        {
+            return false;
+        }
+    }
+}

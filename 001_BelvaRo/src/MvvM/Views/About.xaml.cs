@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views
+{
+    public partial class About : BasePage
+    {
+        public About()
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using BelvaRo.Base;
+using BelvaRo.Configuration;
+using BelvaRo.UI.Controls;
+using Xamarin.Forms;
+
+namespace BelvaRo.MvvM.Views
+{
+    /// <summary>
+    /// Every page: it hands its Navigation to its view model and binds it, forwards its lifecycle
+    /// and the back button to it, names itself for Help as it appears, and shows the connection
+    /// footer under its content.
+    /// </summary>
+    public class BasePage : ContentPage
+    {
+        BaseViewModel viewModel;
+
+        protected void Bind(BaseViewModel model)
+        {
+            viewModel = model;
+            if (model != null)
+            {
+                model.Navigation = Navigation;
+                BindingContext = model;
+            }
+            var content = Content;
+            content.VerticalOptions = LayoutOptions.FillAndExpand;
+            Content = new StackLayout { Spacing = 0, Children = { content, new FooterControl() } };
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            AppSetting.HelpPageName = GetType().Name;
+            viewModel?.OnAppearing();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            viewModel?.OnDisappearing();
+        }
+
+        protected override bool OnBackButtonPressed()
+        {
+            return (viewModel != null && viewModel.OnBackButtonPressed()) || base.OnBackButtonPressed();
+        }
+    }
+}

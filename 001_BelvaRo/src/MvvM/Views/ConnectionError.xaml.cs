@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views
+{
+    public partial class ConnectionError : BasePage
+    {
+        public ConnectionError()
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.Country
+{
+    public partial class CountrySettingPage : BasePage
+    {
+        public CountrySettingPage()
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

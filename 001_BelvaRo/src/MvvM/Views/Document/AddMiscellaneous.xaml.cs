@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.Document
+{
+    public partial class AddMiscellaneous : BasePage
+    {
+        public AddMiscellaneous(int pwoId, string pwoRef)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.Document
+{
+    public partial class DocumentInfo : BasePage
+    {
+        public DocumentInfo(Models.Document.DocumentInfo document)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.Document
+{
+    public partial class DocumentInfoList : BasePage
+    {
+        public DocumentInfoList(int documentId)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

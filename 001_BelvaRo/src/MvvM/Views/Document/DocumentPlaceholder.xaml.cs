@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.Document
+{
+    public partial class DocumentPlaceholder : BasePage
+    {
+        public DocumentPlaceholder(int pwoId, string woRef, int masterMissionId, int siteId, string type, int countOfDocs)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views
+{
+    public partial class GARRALIASearchWorkOrder : BasePage
+    {
+        public GARRALIASearchWorkOrder()
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

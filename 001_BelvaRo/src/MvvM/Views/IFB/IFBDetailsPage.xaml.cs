@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.IFB
+{
+    public partial class IFBDetailsPage : BasePage
+    {
+        public IFBDetailsPage(int transactionId)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.IFB
+{
+    public partial class IFBPage : BasePage
+    {
+        public IFBPage(int pwoId)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

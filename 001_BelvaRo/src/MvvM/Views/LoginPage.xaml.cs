@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views
+{
+    public partial class LoginPage : BasePage
+    {
+        public LoginPage()
+        {
+            InitializeComponent();
+            Bind(App.Locator.Login);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using BelvaRo.MvvM.Models;
+
+namespace BelvaRo.MvvM.Views.Milestones
+{
+    public partial class WorkOrderMilestonesPage : BasePage
+    {
+        public WorkOrderMilestonesPage(WorkOrderModel workOrder)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views
+{
+    public partial class ProfileUser : BasePage
+    {
+        public ProfileUser()
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.ProjectSite
+{
+    public partial class ProjectSiteInfoPage : BasePage
+    {
+        public ProjectSiteInfoPage(int projectSiteId)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

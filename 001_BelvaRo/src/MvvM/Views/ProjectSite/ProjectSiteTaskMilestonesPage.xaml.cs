@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.ProjectSite
+{
+    public partial class ProjectSiteTaskMilestonesPage : BasePage
+    {
+        public ProjectSiteTaskMilestonesPage(string taskName, int projectSiteTaskId)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

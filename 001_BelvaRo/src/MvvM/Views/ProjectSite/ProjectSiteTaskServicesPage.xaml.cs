@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.ProjectSite
+{
+    public partial class ProjectSiteTaskServicesPage : BasePage
+    {
+        public ProjectSiteTaskServicesPage(string taskName, int projectSiteTaskId)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.ProjectSite
+{
+    public partial class SearchProjectSites : BasePage
+    {
+        public SearchProjectSites()
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

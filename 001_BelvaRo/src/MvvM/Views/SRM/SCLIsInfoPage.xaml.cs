@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.SRM
+{
+    public partial class SCLIsInfoPage : BasePage
+    {
+        public SCLIsInfoPage(int pwoId)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

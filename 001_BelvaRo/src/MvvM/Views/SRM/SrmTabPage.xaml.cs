@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.SRM
+{
+    public partial class SrmTabPage : BasePage
+    {
+        public SrmTabPage(int pwoId)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.ServiceRequest
+{
+    public partial class ActivitiesServiceWorkOrder : BasePage
+    {
+        public ActivitiesServiceWorkOrder(Models.ServiceRequest.ServicesWorkOrder service, string woRef)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

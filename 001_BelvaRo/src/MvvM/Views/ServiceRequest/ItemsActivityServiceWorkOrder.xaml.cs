@@ -1,0 +1,13 @@
+using BelvaRo.MvvM.Models.ServiceRequest;
+
+namespace BelvaRo.MvvM.Views.ServiceRequest
+{
+    public partial class ItemsActivityServiceWorkOrder : BasePage
+    {
+        public ItemsActivityServiceWorkOrder(ActivitiesWorkOrder activity, string woRef)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

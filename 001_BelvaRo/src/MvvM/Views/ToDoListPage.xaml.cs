@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views
+{
+    public partial class ToDoListPage : BasePage
+    {
+        public ToDoListPage()
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}

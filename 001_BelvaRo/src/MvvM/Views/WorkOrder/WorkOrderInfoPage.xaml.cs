@@ -1,0 +1,11 @@
+namespace BelvaRo.MvvM.Views.WorkOrder
+{
+    public partial class WorkOrderInfoPage : BasePage
+    {
+        public WorkOrderInfoPage(int pwoId, string creator, bool viewWorkOrderAmount)
+        {
+            InitializeComponent();
+            Bind(null);
+        }
+    }
+}
