@@ -50,6 +50,7 @@ namespace BelvaRo.DL.SQLite.Connection
             database.CreateTable<ProjectSiteModel>();
             database.CreateTable<SearchAdditionalItems>();
             database.CreateTable<SR_Document_History_Entity>();
+            database.CreateTable<Logger>();
 
 
         }
@@ -64,6 +65,7 @@ namespace BelvaRo.DL.SQLite.Connection
             database.DropTable<ProjectSiteModel>();
             database.DropTable<SearchAdditionalItems>();
             database.DropTable<SR_Document_History_Entity>();
+            database.DropTable<Logger>();
 
         }
 
