@@ -73,7 +73,12 @@ namespace BelvaRo.WebApi
 
             string obj = post?.@object is JsonElement o && o.ValueKind != JsonValueKind.Null ? " object=" + o.GetRawText() : "";
             string line = $"{context.Request.Path} callBackMethod={post?.callBackMethod} methodType={post?.methodType} params={post?.@params}{obj} token={(string.IsNullOrEmpty(token) ? "no" : "yes")} => {status}";
-            Console.WriteLine(line.Replace('\r', ' ').Replace('\n', ' '));
+            line = line.Replace('\r', ' ').Replace('\n', ' ');
+            Console.WriteLine(line);
+            lock (StandInServer.Log)
+            {
+                StandInServer.Log.Add(line);
+            }
 
             context.Response.StatusCode = status;
             context.Response.ContentType = status == 401 ? "text/plain; charset=utf-8" : "application/json; charset=utf-8";

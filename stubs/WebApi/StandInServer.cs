@@ -5,6 +5,9 @@ namespace BelvaRo.WebApi
 {
     public static class StandInServer
     {
+        /// <summary>Every request's log line, for tests that look at what the app sent.</summary>
+        public static List<string> Log { get; } = new();
+
         /// <summary>
         /// `dotnet run --project stubs/WebApi -- --urls http://127.0.0.1:5080`. Reads data.json in
         /// the project folder, so edits there take effect while it runs.

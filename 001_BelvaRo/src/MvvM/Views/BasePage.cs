@@ -1,3 +1,4 @@
+using System.Windows.Input;
 using BelvaRo.Base;
 using BelvaRo.Configuration;
 using BelvaRo.UI.Controls;
@@ -13,6 +14,31 @@ namespace BelvaRo.MvvM.Views
     public class BasePage : ContentPage
     {
         BaseViewModel viewModel;
+
+        /// <summary>
+        /// Set on a ListView, a tapped row runs this command with the row's item.
+        /// </summary>
+        public static readonly BindableProperty TapCommandProperty = BindableProperty.CreateAttached(
+            "TapCommand", typeof(ICommand), typeof(BasePage), null, propertyChanged: (list, oldValue, newValue) =>
+            {
+                ((ListView)list).ItemTapped -= RunTapCommand;
+                ((ListView)list).ItemTapped += RunTapCommand;
+            });
+
+        public static ICommand GetTapCommand(BindableObject list)
+        {
+            return (ICommand)list.GetValue(TapCommandProperty);
+        }
+
+        public static void SetTapCommand(BindableObject list, ICommand command)
+        {
+            list.SetValue(TapCommandProperty, command);
+        }
+
+        static void RunTapCommand(object list, ItemTappedEventArgs e)
+        {
+            GetTapCommand((BindableObject)list)?.Execute(e.Item);
+        }
 
         protected void Bind(BaseViewModel model)
         {
