@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.WorkOrder;
+
 namespace BelvaRo.MvvM.Views
 {
     public partial class GARRALIASearchWorkOrder : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views
         public GARRALIASearchWorkOrder()
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new GARRALIASearchWorkOrderViewModel());
         }
     }
 }

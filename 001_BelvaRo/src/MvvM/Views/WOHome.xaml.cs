@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.WorkOrder;
 
 namespace BelvaRo.MvvM.Views
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views
         public WOHome(WorkOrderModel workOrder)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new WOHomeViewModel(workOrder));
         }
     }
 }

@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.WOrkOrder;
 
 namespace BelvaRo.MvvM.Views
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views
         public WorkOrderListPage(SearchSDTWO search, int projectSiteId, string action)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new WOListViewModel(search, projectSiteId, action));
         }
     }
 }
