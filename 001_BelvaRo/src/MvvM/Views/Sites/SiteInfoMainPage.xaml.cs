@@ -1,4 +1,6 @@
+using System;
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.Sites;
 
 namespace BelvaRo.MvvM.Views.Sites
 {
@@ -7,7 +9,7 @@ namespace BelvaRo.MvvM.Views.Sites
         public SiteInfoMainPage(WorkOrderModel workOrder)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new SiteInfoViewModel(Convert.ToInt32(workOrder.Site_ID)));
         }
     }
 }

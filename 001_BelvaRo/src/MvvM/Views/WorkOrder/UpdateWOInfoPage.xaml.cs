@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.WorkOrder;
 
 namespace BelvaRo.MvvM.Views.WorkOrder
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views.WorkOrder
         public UpdateWOInfoPage(WorkOrderModel workOrder)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new UpdateWOInfoViewModel(workOrder));
         }
     }
 }

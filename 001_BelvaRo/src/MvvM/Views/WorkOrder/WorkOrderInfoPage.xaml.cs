@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.WorkOrder;
+
 namespace BelvaRo.MvvM.Views.WorkOrder
 {
     public partial class WorkOrderInfoPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.WorkOrder
         public WorkOrderInfoPage(int pwoId, string creator, bool viewWorkOrderAmount)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new WOInfoViewModel(pwoId, creator, viewWorkOrderAmount));
         }
     }
 }

@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.WorkOrder;
+
 namespace BelvaRo.MvvM.Views.WorkOrder
 {
     public partial class WorkOrderPriceRevisionPage : BasePage
@@ -5,7 +7,8 @@ namespace BelvaRo.MvvM.Views.WorkOrder
         public WorkOrderPriceRevisionPage(string pwoId, string woRef, string currencyValue)
         {
             InitializeComponent();
-            Bind(null);
+            WoRef.Text = woRef;
+            Bind(new PriceRevisionViewModel(pwoId, currencyValue));
         }
     }
 }
