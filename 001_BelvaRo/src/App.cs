@@ -394,6 +394,7 @@ namespace BelvaRo
                         MainPage = new NavigationPage(new LoginPage());
                     }
                     #endregion
+                    HideLoading();
                 }
                 catch (Exception)
                 {

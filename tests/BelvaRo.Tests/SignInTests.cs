@@ -53,7 +53,9 @@ namespace BelvaRo.Tests
         {
             SignIn(rememberMe: true);
 
-            Assert.Contains("Title: Work orders", Start(newDevice: false));
+            string screen = Start(newDevice: false);
+            Assert.Contains("Title: Work orders", screen);
+            Assert.DoesNotContain("Loading:", screen);
             Assert.Single(Requests("GenerateToken"));
 
             try
