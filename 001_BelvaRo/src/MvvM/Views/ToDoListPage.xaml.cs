@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels;
+
 namespace BelvaRo.MvvM.Views
 {
     public partial class ToDoListPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views
         public ToDoListPage()
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new ToDoListViewModel());
         }
     }
 }

@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.Country;
+
 namespace BelvaRo.MvvM.Views.Country
 {
     public partial class CountrySettingPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.Country
         public CountrySettingPage()
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new CountrySettingViewModel());
         }
     }
 }
