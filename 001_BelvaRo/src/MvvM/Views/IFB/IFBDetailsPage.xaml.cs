@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.IFB;
+
 namespace BelvaRo.MvvM.Views.IFB
 {
     public partial class IFBDetailsPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.IFB
         public IFBDetailsPage(int transactionId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new IFBDetailsViewModel(transactionId));
         }
     }
 }

@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.IFB;
+
 namespace BelvaRo.MvvM.Views.IFB
 {
     public partial class IFBPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.IFB
         public IFBPage(int pwoId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new IFBViewModel(pwoId));
         }
     }
 }

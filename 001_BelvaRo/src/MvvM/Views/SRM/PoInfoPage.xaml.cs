@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.SRM;
+
 namespace BelvaRo.MvvM.Views.SRM
 {
     public partial class PoInfoPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.SRM
         public PoInfoPage(int pwoId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new PoInfoViewModel(pwoId));
         }
     }
 }

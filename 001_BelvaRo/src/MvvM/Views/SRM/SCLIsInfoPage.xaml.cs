@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.SRM;
+
 namespace BelvaRo.MvvM.Views.SRM
 {
     public partial class SCLIsInfoPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.SRM
         public SCLIsInfoPage(int pwoId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new SCLIsInfoViewModel(pwoId));
         }
     }
 }

@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.SRM;
+
 namespace BelvaRo.MvvM.Views.SRM
 {
     public partial class TransactionHistoryPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.SRM
         public TransactionHistoryPage(int pwoId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new TransactionHistoryViewModel(pwoId));
         }
     }
 }
