@@ -517,7 +517,7 @@ namespace BelvaRo.MvvM.ViewModels.ReasonCode
                 else
                 {
                     bool visibleFreeText = false;
-                    if (!string.IsNullOrEmpty(this.FreeTextReason))
+                    if (this.Visible_FreeText)
                     {
                         visibleFreeText = true;
                     }

@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.Contingency;
 
 namespace BelvaRo.MvvM.Views.Contingency
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views.Contingency
         public ContingencyView(WorkOrderModel workOrder)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new ContingencyViewModel(workOrder));
         }
     }
 }

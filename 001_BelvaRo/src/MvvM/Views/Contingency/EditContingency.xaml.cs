@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.Contingency;
 
 namespace BelvaRo.MvvM.Views.Contingency
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views.Contingency
         public EditContingency(ContingencyModel contingency)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new EditContingencyViewModel(contingency));
         }
     }
 }
