@@ -56,9 +56,11 @@ namespace BelvaRo.DependencyServices.DeviceInfo
             try
             {               
                 DateTime dateTime;
-                // When parsing fails, TryParseExact leaves dateTime as DateTime.MinValue and no
+                // A date that the models already give in the device's format (ConvertToShortDate)
+                // is read back in that format. When both fail, dateTime is DateTime.MinValue and no
                 // exception is raised, so the catch below is not reached for bad formats.
-                DateTime.TryParseExact(Date, AppConfiguration.ServerDateFormat, null, DateTimeStyles.None, out dateTime);
+                if (!DateTime.TryParseExact(Date, AppConfiguration.ServerDateFormat, null, DateTimeStyles.None, out dateTime))
+                    DateTime.TryParseExact(Date, AppConfiguration.DeviceDateFormat, null, DateTimeStyles.None, out dateTime);
                 return dateTime;               
             }
             catch(Exception ex)

@@ -43,14 +43,17 @@ namespace BelvaRo.MvvM.Views
         protected void Bind(BaseViewModel model)
         {
             viewModel = model;
+            // The content is wrapped before the binding context arrives: moving bound content
+            // would apply its bindings to no context first, and a picker losing its items then
+            // writes a null selection back to the view model.
+            var content = Content;
+            content.VerticalOptions = LayoutOptions.FillAndExpand;
+            Content = new StackLayout { Spacing = 0, Children = { content, new FooterControl() } };
             if (model != null)
             {
                 model.Navigation = Navigation;
                 BindingContext = model;
             }
-            var content = Content;
-            content.VerticalOptions = LayoutOptions.FillAndExpand;
-            Content = new StackLayout { Spacing = 0, Children = { content, new FooterControl() } };
         }
 
         protected override void OnAppearing()

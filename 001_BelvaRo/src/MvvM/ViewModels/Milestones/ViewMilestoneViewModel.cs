@@ -357,8 +357,8 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
             this.AllWOMilestones = AllWOMilestones;
             PredecessorMilestone = AllWOMilestones.Where(ms => ms.SR_WO_Milestone_ID == CurrentMilestone.Predecessor_ID).FirstOrDefault();
 
-            _Old_Planned_Date = Planned_Date_DT;
-            _Old_Actual_Date = Actual_Date_DT;
+            _Old_Planned_Date = _Planned_Date_DT = Planned_Date_DT;
+            _Old_Actual_Date = _Actual_Date_DT = Actual_Date_DT;
             _Old_Milestone_Status = Milestone_Status;
             SR_Milestone_Attribute_Name = CurrentMilestone.SR_Milestone_Attribute_Name;
 
@@ -470,7 +470,8 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
 
             if (isSameDate)
             {
-                await Navigation.PushAsync(new AddReasonCodePage(AppResources.ReasonType_ChangePlannedDate, "ChangePlannedDate", CurrentMilestone.SR_WO_Milestone_ID.ToString(), CurrentMilestone.PWO_ID.Value.ToString(), StrPlannedDate, CurrentMilestone.Milestone_Name));
+                IsBusy = false;
+                await Navigation.PushAsync(new AddReasonCodePage(AppResources.ReasonType_ChangePlannedDate, "ChangePlannedDate", CurrentMilestone.SR_WO_Milestone_ID.ToString(), CurrentMilestone.PWO_ID.Value.ToString(), StrPlannedDate, CurrentMilestone.Milestone_Name, null));
             }
             else
             {
@@ -531,7 +532,7 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
             if (_Actual_Date_DT > _Planned_Date_DT)
             {
                 IsBusy = false;
-                await Navigation.PushAsync(new AddReasonCodePage(AppResources.ReasonType_DelayActualDate, "DelayActualDate", CurrentMilestone.SR_WO_Milestone_ID.ToString(), CurrentMilestone.PWO_ID.ToString(), StrActualDate, CurrentMilestone.Milestone_Name));
+                await Navigation.PushAsync(new AddReasonCodePage(AppResources.ReasonType_DelayActualDate, "DelayActualDate", CurrentMilestone.SR_WO_Milestone_ID.ToString(), CurrentMilestone.PWO_ID.ToString(), StrActualDate, CurrentMilestone.Milestone_Name, null));
             }
             else
             {
@@ -611,7 +612,7 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
                     }
                 }
                 IsBusy = false;
-                await Navigation.PushAsync(new AddReasonCodePage(AppResources.ReasonType_ChangeStatus, "ChangeStatus", MilestonesList, CurrentMilestone.PWO_ID.Value.ToString(), StatusID.ToString(), CurrentMilestone.Milestone_Name));
+                await Navigation.PushAsync(new AddReasonCodePage(AppResources.ReasonType_ChangeStatus, "ChangeStatus", MilestonesList, CurrentMilestone.PWO_ID.Value.ToString(), StatusID.ToString(), CurrentMilestone.Milestone_Name, null));
             }
             else
             {
@@ -656,7 +657,7 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
                 if (DeviceInfo.ConvertToShortDateTime(CurrentMilestone.Subco_Date) > Planned_Date_DT)
                 {
                     IsBusy = false;
-                    await Navigation.PushAsync(new AddReasonCodePage(AppResources.ReasonType_AcceptMilestone, "AcceptMilestone", CurrentMilestone.SR_WO_Milestone_ID.ToString(), CurrentMilestone.PWO_ID.Value.ToString(), "Accept", CurrentMilestone.Milestone_Name));
+                    await Navigation.PushAsync(new AddReasonCodePage(AppResources.ReasonType_AcceptMilestone, "AcceptMilestone", CurrentMilestone.SR_WO_Milestone_ID.ToString(), CurrentMilestone.PWO_ID.Value.ToString(), "Accept", CurrentMilestone.Milestone_Name, null));
                     return;
                 }
             }

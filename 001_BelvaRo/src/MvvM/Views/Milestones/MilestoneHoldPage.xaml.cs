@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.Milestones;
+
 namespace BelvaRo.MvvM.Views.Milestones
 {
     public partial class MilestoneHoldPage : BasePage
@@ -5,7 +7,8 @@ namespace BelvaRo.MvvM.Views.Milestones
         public MilestoneHoldPage(string milestoneName, string woMilestoneId, int? projectSiteTaskMilestoneId = null)
         {
             InitializeComponent();
-            Bind(null);
+            MilestoneName.Text = milestoneName;
+            Bind(new MilestoneHoldViewModel(string.IsNullOrEmpty(woMilestoneId) ? (int?)null : int.Parse(woMilestoneId), projectSiteTaskMilestoneId));
         }
     }
 }

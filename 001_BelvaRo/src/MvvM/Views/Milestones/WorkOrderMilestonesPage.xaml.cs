@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.Milestones;
 
 namespace BelvaRo.MvvM.Views.Milestones
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views.Milestones
         public WorkOrderMilestonesPage(WorkOrderModel workOrder)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new MilestonesViewModel(workOrder));
         }
     }
 }

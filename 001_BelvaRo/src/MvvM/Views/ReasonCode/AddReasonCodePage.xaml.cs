@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.ReasonCode;
 
 namespace BelvaRo.MvvM.Views.ReasonCode
 {
@@ -7,13 +8,13 @@ namespace BelvaRo.MvvM.Views.ReasonCode
         public AddReasonCodePage(string reasonPageTitle, string reasonType, string woMilestoneId, string pwoId, string currentValue, string milestoneName, AcceptContingencyModel contingency)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new AddReasonCodeViewModel(reasonPageTitle, reasonType, woMilestoneId, pwoId, currentValue, milestoneName, contingency));
         }
 
         public AddReasonCodePage(string reasonPageTitle, string reasonType, string projectSiteTaskMilestoneId, string currentValue, string milestoneType, string milestoneCriteria)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new AddReasonCodeViewModel(reasonPageTitle, reasonType, projectSiteTaskMilestoneId, currentValue, milestoneType, milestoneCriteria));
         }
     }
 }
