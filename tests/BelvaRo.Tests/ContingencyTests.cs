@@ -59,6 +59,34 @@ namespace BelvaRo.Tests
         }
 
         [Fact]
+        public void AcceptAsksForAReasonCodeWhereTheServiceNeedsOne()
+        {
+            OpenContingencies();
+            Tap("Night shift access");
+            Tap("Button: Accept contingency");
+            Pick("Picker (Responsibility)", 1);
+            Assert.DoesNotContain("Button: Accept contingency", Tap("Button: Add a reason code"));
+            Assert.Contains("The reason code is required.", Tap("Button: Submit"));
+            Run("answer OK");
+            Tap("Button: Select");
+            Run("answer Customer");
+            Tap("Button: Select");
+            Run("answer Other FreeText");
+            Assert.Contains("The free text is required.", Tap("Button: Submit"));
+            Run("answer OK");
+            Assert.Empty(Requests("AcceptWOContignecyService"));
+
+            Type("Editor (Free text)", "Gate locked");
+            Assert.Contains("Done successfully.", Tap("Button: Submit"));
+            string accept = Run("answer OK");
+
+            Assert.Contains("WO_Contingency_SERVICEId=702&Contingency_SERVICE_ID=32&ReasonID=23&ReasonName=Gate locked&AcceptComment='&ResposabilityID=2", Requests("AcceptWOContignecyService")[0]);
+            Assert.Contains("Title: Accept contingency", accept);
+            Assert.DoesNotContain("Button:", accept);
+            Assert.Contains("Label: Accepted", Run("back"));
+        }
+
+        [Fact]
         public void RejectAsksForACommentAndCancellingSendsNothing()
         {
             OpenFirst();
