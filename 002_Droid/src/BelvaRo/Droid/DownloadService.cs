@@ -63,7 +63,7 @@ namespace BelvaRo.Droid
                     }
                     else
                     {
-                        new Notification_Android().LocalNotification("AttachmentDownloadedFailuer", Info.Document_Name, Info.NotifyNum, false);
+                        new Notification_Android().LocalNotification(TranslationHelper.Translate("AttachmentDownloadedFailuer"), Info.Document_Name, Info.NotifyNum, false);
                     }
                 }
             }

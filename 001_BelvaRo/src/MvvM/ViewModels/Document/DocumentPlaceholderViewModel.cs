@@ -152,7 +152,8 @@ namespace BelvaRo.MvvM.ViewModels.Document
                                     { AppResources.Info , () =>{ NavigateToInfoAsync(DocumentSelected.SR_Document_Id);}},
                                     { AppResources.Upload , () =>{ NavigateToUploadDocumentAsync(DocumentSelected);}},
                                     { AppResources.Document_History, async () =>{ await NavigateToDocumentHistory(DocumentSelected.SR_Document_Id);}},
-                                    { AppResources.Download, () => DownloadAsync(DocumentSelected) }
+                                    { AppResources.Download, () => DownloadAsync(DocumentSelected) },
+                                    { AppResources.Edit, () => { EditAsync(DocumentSelected); }}
 
 
                                 };
@@ -421,8 +422,9 @@ namespace BelvaRo.MvvM.ViewModels.Document
         /// Document_History always last. Upload needs Enable to be neither "0" nor "false" (any
         /// case) and an approval status other than 5. Download needs a non-link with a version
         /// other than "0", and only "Wo" also gets SendDocumentToSubco; a link with a non-zero
-        /// version gets OpenLink instead. Example: Enable=1, status 2, isLink=false, Version=3,
-        /// Type "Wo" gives Info, Upload, Download, SendDocumentToSubco, Document_History.
+        /// version gets OpenLink instead; "Wo" also gets Edit. Example: Enable=1, status 2,
+        /// isLink=false, Version=3, Type "Wo" gives Info, Upload, Download, SendDocumentToSubco,
+        /// Edit, Document_History.
         /// </summary>
         public string[] DocumentOptions(
             object Enable, 
@@ -456,6 +458,12 @@ namespace BelvaRo.MvvM.ViewModels.Document
             if (Convert.ToBoolean(isLink) && Convert.ToString(Version).ToLower() != "0")
             {
                 Ops.Add(AppResources.OpenLink);
+            }
+            // Edit offers the categories of the work order's ad hoc documents, so only "Wo" gets
+            // it.
+            if (Type == "Wo")
+            {
+                Ops.Add(AppResources.Edit);
             }
             Ops.Add(AppResources.Document_History);
             return Ops.ToArray();

@@ -23,7 +23,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
         /// Returned property from DocumentsPage.cs
         /// </summary>
         DocumentPlaceholderModel _DocumentView;
-        DocumentPlaceholderModel DocumentView
+        public DocumentPlaceholderModel DocumentView
         {
             get
             {
@@ -50,7 +50,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
         /// Set document category for picker
         /// </summary>
         List<DocumentCategory> _DocumentCategoryPicker;
-        List<DocumentCategory> DocumentCategoryPicker
+        public List<DocumentCategory> DocumentCategoryPicker
         {
             get { return _DocumentCategoryPicker; }
             set
@@ -64,7 +64,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
         /// Set document category for picker, while set edit document
         /// </summary>
         DocumentCategory _DocumentCategoryPickerSelected;
-        DocumentCategory DocumentCategoryPickerSelected
+        public DocumentCategory DocumentCategoryPickerSelected
         {
             get { return _DocumentCategoryPickerSelected; }
             set

@@ -11,6 +11,10 @@ using BelvaRo.ServiceManager;
 using Plugin.Connectivity;
 using BelvaRo.MvvM.Models.Document;
 using BelvaRo.MvvM.Views.Document;
+using BelvaRo.Authentication;
+using BelvaRo.DependencyServices.FileBrowser;
+using BelvaRo.DependencyServices.ReadFile;
+using BelvaRo.DependencyServices.Upload;
 
 namespace BelvaRo.MvvM.ViewModels.Document
 {
@@ -65,6 +69,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
         }
 
         int version;
+        int Scope;
 
         bool _isFile { get; set; }
         public bool IsFile
@@ -86,6 +91,20 @@ namespace BelvaRo.MvvM.ViewModels.Document
         public UploadDocumentViewModel()
         {
         }
+
+        /// <summary>
+        /// The document that gets a new version: its work order, definition and document ids, its
+        /// current version, and the scope of the list it was chosen from ("Wo" 3, "Project" 1, any
+        /// other 2, as that list reads it).
+        /// </summary>
+        public UploadDocumentViewModel(int pwoId, int srDocDefId, int srDocumentId, int version, string type)
+        {
+            PWO_ID = pwoId;
+            SR_Doc_Def_Id = srDocDefId;
+            SR_Document_Id = srDocumentId;
+            this.version = version;
+            Scope = type == "Wo" ? 3 : type == "Project" ? 1 : 2;
+        }
         #endregion
 
         #region Command
@@ -95,6 +114,23 @@ namespace BelvaRo.MvvM.ViewModels.Document
             {
                 return new Command(() =>
                 {
+                    // The device's file chooser answers with "FileSelected"; only the answer to
+                    // this tap is taken.
+                    MessagingCenter.Unsubscribe<object, string>(this, "FileSelected");
+                    MessagingCenter.Subscribe<object, string>(this, "FileSelected", async (sender, path) =>
+                    {
+                        MessagingCenter.Unsubscribe<object, string>(this, "FileSelected");
+                        IsBusy = true;
+                        FileBytes = DependencyService.Get<ILoadFile>().LoadFile(path);
+                        IsFile = true;
+                        await DependencyService.Get<IUpload>().UploadFile(SR_Document_Id, SR_Doc_Def_Id, CurrentUser.UserId, version, DocumentEdition, DocumentDescription, PWO_ID, System.IO.Path.GetFileName(path), path, FileBytes, Scope);
+                        IsBusy = false;
+                        await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.DocumentUploaded, AppResources.OK);
+                        // The document list reloads on this message, as it does after an add.
+                        MessagingCenter.Send<string, string>("UploadVersionRefresh", "UploadDocumentRefresh", null);
+                        await Navigation.PopAsync();
+                    });
+                    FileBrowserBase.OpenFileDialog();
                 });
             }
         }

@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.Document;
+
 namespace BelvaRo.MvvM.Views.Document
 {
     public partial class AddMiscellaneous : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.Document
         public AddMiscellaneous(int pwoId, string pwoRef)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new AddMiscellaneousViewModel(pwoId, pwoRef));
         }
     }
 }

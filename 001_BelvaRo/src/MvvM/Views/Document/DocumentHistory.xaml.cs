@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.Document;
+
 namespace BelvaRo.MvvM.Views.Document
 {
     public partial class DocumentHistory : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.Document
         public DocumentHistory(int documentId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new DocumentHistoryViewModel(documentId));
         }
     }
 }

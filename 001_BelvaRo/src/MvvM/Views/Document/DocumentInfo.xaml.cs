@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.Document;
+
 namespace BelvaRo.MvvM.Views.Document
 {
     public partial class DocumentInfo : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.Document
         public DocumentInfo(Models.Document.DocumentInfo document)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new DocumentInfoViewModel(document));
         }
     }
 }

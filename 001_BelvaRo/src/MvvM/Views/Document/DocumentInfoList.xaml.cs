@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.Document;
+
 namespace BelvaRo.MvvM.Views.Document
 {
     public partial class DocumentInfoList : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.Document
         public DocumentInfoList(int documentId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new DocumentInfoListViewModel(documentId));
         }
     }
 }

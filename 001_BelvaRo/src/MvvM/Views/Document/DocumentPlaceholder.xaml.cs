@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.Document;
+
 namespace BelvaRo.MvvM.Views.Document
 {
     public partial class DocumentPlaceholder : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.Document
         public DocumentPlaceholder(int pwoId, string woRef, int masterMissionId, int siteId, string type, int countOfDocs)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new DocumentPlaceholderViewModel(pwoId, masterMissionId, siteId, type, woRef, countOfDocs));
         }
     }
 }

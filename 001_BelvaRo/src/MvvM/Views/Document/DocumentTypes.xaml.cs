@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.Document;
+
 namespace BelvaRo.MvvM.Views.Document
 {
     public partial class DocumentTypes : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.Document
         public DocumentTypes(int pwoId, int masterMissionId, int siteId, string woRef, string pwoStatusName)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new DocumentTypeViewModel(pwoId, masterMissionId, siteId, woRef));
         }
     }
 }

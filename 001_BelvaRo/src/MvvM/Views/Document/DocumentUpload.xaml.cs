@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.Document;
+
 namespace BelvaRo.MvvM.Views.Document
 {
     public partial class DocumentUpload : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.Document
         public DocumentUpload(int pwoId, string pwoRef, int srDocDefId, int srDocumentId, int version, string type, int masterMissionId, int siteId, int id)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new UploadDocumentViewModel(pwoId, srDocDefId, srDocumentId, version, type));
         }
     }
 }

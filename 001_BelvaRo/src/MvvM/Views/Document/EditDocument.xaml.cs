@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models.Document;
+using BelvaRo.MvvM.ViewModels.Document;
 
 namespace BelvaRo.MvvM.Views.Document
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views.Document
         public EditDocument(DocumentPlaceholderModel document)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new EditDocumentViewModel(document));
         }
     }
 }
