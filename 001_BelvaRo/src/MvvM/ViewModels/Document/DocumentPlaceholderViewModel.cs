@@ -153,7 +153,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
                                     { AppResources.Upload , () =>{ NavigateToUploadDocumentAsync(DocumentSelected);}},
                                     { AppResources.Document_History, async () =>{ await NavigateToDocumentHistory(DocumentSelected.SR_Document_Id);}},
                                     { AppResources.Download, () => DownloadAsync(DocumentSelected) },
-                                    { AppResources.Edit, () => { EditAsync(DocumentSelected); }}
+                                    { AppResources.Document_Edit, () => { EditAsync(DocumentSelected); }}
 
 
                                 };
@@ -463,7 +463,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
             // it.
             if (Type == "Wo")
             {
-                Ops.Add(AppResources.Edit);
+                Ops.Add(AppResources.Document_Edit);
             }
             Ops.Add(AppResources.Document_History);
             return Ops.ToArray();
