@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.ServiceRequest;
 
 namespace BelvaRo.MvvM.Views
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views
         public ServicesWorkOrder(WorkOrderModel workOrder)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new ServicesWorkOrderViewModel(workOrder));
         }
     }
 }

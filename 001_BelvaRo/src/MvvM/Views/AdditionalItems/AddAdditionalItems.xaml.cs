@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models.AdditionalItems;
+using BelvaRo.MvvM.ViewModels.AdditionalItems;
 
 namespace BelvaRo.MvvM.Views.AdditionalItems
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views.AdditionalItems
         public AddAdditionalItems(SearchAdditionalItems item, string pwoId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new AddAdditionalItemsViewModel(item, pwoId));
         }
     }
 }

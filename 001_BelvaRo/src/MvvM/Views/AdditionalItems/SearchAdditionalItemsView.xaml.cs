@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models;
+using BelvaRo.MvvM.ViewModels.AdditionalItems;
 
 namespace BelvaRo.MvvM.Views.AdditionalItems
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views.AdditionalItems
         public SearchAdditionalItemsView(WorkOrderModel workOrder)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new SearchAdditionalItemsViewModel(workOrder));
         }
     }
 }

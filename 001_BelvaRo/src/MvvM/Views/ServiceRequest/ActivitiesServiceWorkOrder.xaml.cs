@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.ServiceRequest;
+
 namespace BelvaRo.MvvM.Views.ServiceRequest
 {
     public partial class ActivitiesServiceWorkOrder : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.ServiceRequest
         public ActivitiesServiceWorkOrder(Models.ServiceRequest.ServicesWorkOrder service, string woRef)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new GetActivitiesServiceWorkOrderViewModel(service, woRef));
         }
     }
 }

@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models.ServiceRequest;
+using BelvaRo.MvvM.ViewModels.ServiceRequest;
 
 namespace BelvaRo.MvvM.Views.ServiceRequest
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views.ServiceRequest
         public ItemsActivityServiceWorkOrder(ActivitiesWorkOrder activity, string woRef)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new GetItemsActivitiesServiceWorkOrderViewModel(activity));
         }
     }
 }
