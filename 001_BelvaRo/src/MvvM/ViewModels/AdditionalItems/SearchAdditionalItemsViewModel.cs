@@ -176,10 +176,10 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
         }
 
         /// <summary>
-        /// This is async void, so callers cannot await it. Clearing the cache is only started when
-        /// it returns.
+        /// Clears the cache; a caller that inserts new rows next awaits it, so that rows still
+        /// being deleted are not taken for rows already cached.
         /// </summary>
-        private async void SearchAdditionalItemsViewModelExtracted()
+        private async Task SearchAdditionalItemsViewModelExtracted()
         {
             var OfflineAdditionalItems = _AdditionalItemsRepository.GetAll();
 
@@ -201,11 +201,12 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
                 {
                     Count = 0;
                     AllCount = 0;
-                    SearchAdditionalItemsViewModelExtracted();
+                    FirstView = false;
+                    await SearchAdditionalItemsViewModelExtracted();
                 }
 
-                // The total is queried only on a new search. Load more calls arrive with FirstView
-                // already true and skip it, keeping AllCount from the first query.
+                // The total is queried only on a new search or a refresh. Load more calls arrive
+                // with FirstView already true and skip it, keeping AllCount from the first query.
                 if (!FirstView)
                 {
                     Count = 0;
@@ -350,7 +351,7 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
 
         /// <summary>
         /// FirstView false makes the first load query the total, and RefreshCount true resets
-        /// paging. All three calls are async void and start without waiting for each other.
+        /// paging. All three calls start without waiting for each other.
         /// </summary>
         public SearchAdditionalItemsViewModel(WorkOrderModel CurrentWO)
         {
@@ -435,13 +436,13 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
             get
             {
                 return new Xamarin.Forms.Command(
-                    () =>
+                    async () =>
                     {
                         // A new search clears FirstView so the total is queried again and Count
                         // restarts at 0. The cache is also cleared so earlier results are not
                         // merged in.
                         FirstView = false;
-                        SearchAdditionalItemsViewModelExtracted();
+                        await SearchAdditionalItemsViewModelExtracted();
                         GetSearchAdditionalItems();
                     }
                     );
