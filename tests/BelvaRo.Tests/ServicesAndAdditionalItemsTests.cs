@@ -12,6 +12,7 @@ namespace BelvaRo.Tests
     {
         const string Answers = "answers";
         const string Delete = "GARRALIAAdditionalItems/DeleteAdditionalItems";
+        const string AddButton = "GARRALIAAdditionalItems/EnableVisibleAddAdditionalItems";
 
         static string OpenTab(string tab)
         {
@@ -74,10 +75,13 @@ namespace BelvaRo.Tests
         {
             try
             {
-                EditData(d => d[Answers]["GARRALIAAdditionalItems/EnableVisibleAddAdditionalItems"] = JsonNode.Parse("{\"Visible\":true,\"Enable\":false}"));
-                Assert.Contains("Button: Add additional item (disabled)", OpenTab("Additional items"));
-
-                EditData(d => d[Answers][Delete] = "Not deleted");
+                OpenTab("Additional items");
+                EditData(d =>
+                {
+                    d[Answers][AddButton] = JsonNode.Parse("{\"Visible\":true,\"Enable\":false}");
+                    d[Answers][Delete] = "Not deleted";
+                });
+                Assert.Contains("Button: Add additional item (disabled)", Tap("Refresh"));
                 Tap("Button: Delete");
                 Assert.Contains("It was not deleted.", Run("answer OK"));
                 Run("answer OK");
@@ -87,13 +91,16 @@ namespace BelvaRo.Tests
                 Assert.Contains("Alert: ATLAS: Work order RFS", Run("answer OK"));
                 Run("answer OK");
 
-                EditData(d => d[Answers]["GARRALIAAdditionalItems/EnableVisibleAddAdditionalItems"] = JsonNode.Parse("{\"Visible\":false,\"Enable\":true}"));
-                EditData(d => d[Answers][Delete] = "Locked");
+                EditData(d =>
+                {
+                    d[Answers][AddButton] = JsonNode.Parse("{\"Visible\":false,\"Enable\":true}");
+                    d[Answers][Delete] = "Locked";
+                });
                 Tap("Button: Delete");
                 string screen = Run("answer OK");
                 Assert.DoesNotContain("Alert:", screen);
                 Assert.DoesNotContain("Add additional item", screen);
-                Assert.Equal(4, Requests("ReadAdditionalItems").Length);
+                Assert.Equal(5, Requests("ReadAdditionalItems").Length);
             }
             finally
             {
