@@ -105,7 +105,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void ChangingTheStatusSendsItUnlessTheMilestoneIsReadyForService()
         {
-            Open("Power on");
+            Assert.Contains("Picker (Status): [On hold]", Open("Power on"));
             Assert.Contains("Alert: ATLAS: Success", Pick("Picker (Status)", 0));
             Assert.Contains("woMilestoneIds=803&MilestoneStatusId=1&", Assert.Single(Requests("UpdateWOMilestoneStatus")));
             Run("answer OK");
