@@ -152,6 +152,8 @@ namespace BelvaRo.Tests
         public void HoldReasonsListAndOpenTheirInfo()
         {
             OpenMilestones();
+            Tap("Row: Power on");
+            Run("back");
             string screen = Run("tap " + (Line("Row: Power on") + 1));
             Assert.Contains("Row: Change planned date | C01 Access denied |", screen);
             Assert.Contains("woMilestoneId=803", Assert.Single(Requests("ReadWOMilestoneHold")));

@@ -60,6 +60,9 @@ namespace BelvaRo.MvvM.Views
         {
             base.OnAppearing();
             AppSetting.HelpPageName = GetType().Name;
+            // The page on screen gives the navigation that view models reached without their page
+            // use; a page popped earlier no longer navigates.
+            BaseViewModel.StaticNavigation = Navigation;
             viewModel?.OnAppearing();
         }
 
