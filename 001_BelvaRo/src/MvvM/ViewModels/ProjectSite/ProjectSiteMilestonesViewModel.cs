@@ -1315,7 +1315,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 // On mandatory sites, an MS_E actual date needs MS_B to have a planned date.
                 if (_MilestoneMSB == null && _IsMandatory == 1)
                 {
-                    MS_E_Milestone.Planned_Date_DT = MS_E_Milestone._Old_Planned_Date_DT;
+                    MS_E_Milestone.Actual_Date_DT = MS_E_Milestone._Old_Actual_Date_DT;
                     await Application.Current.MainPage.DisplayAlert(BelvaRo.Resx.AppResources.ATLASMessage, AppResources.MS_B_PlannedDate_Required, AppResources.OK);
                     return;
                 }

@@ -666,13 +666,12 @@ namespace BelvaRo.MvvM.ViewModels.ReasonCode
 
             string milestoneCriteriaValue = "";
             // For a ChangeStatus to "2" with several ids, milestoneCriteriaValue comes from
-            // milestoneName. The project-site constructor never sets milestoneName, so this value
-            // comes only from an outside assignment. Any other action treats currentSelectedValue
-            // as a date and rewrites it in the server date format.
+            // milestoneCriteria, the milestone types the hold applies to. Any other action treats
+            // currentSelectedValue as a date and rewrites it in the server date format.
             if (this.ReasonType == "ChangeStatus" && currentSelectedValue == "2")
             {
                 if (SR_Project_Site_Task_Milestone_Id.Split(',').Length > 1)
-                    milestoneCriteriaValue = milestoneName;
+                    milestoneCriteriaValue = milestoneCriteria;
             }
             else
             {

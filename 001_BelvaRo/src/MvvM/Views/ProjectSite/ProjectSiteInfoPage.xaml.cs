@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.ProjectSite;
+
 namespace BelvaRo.MvvM.Views.ProjectSite
 {
     public partial class ProjectSiteInfoPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.ProjectSite
         public ProjectSiteInfoPage(int projectSiteId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new ProjectSiteInfoViewModel(projectSiteId));
         }
     }
 }

@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models.ProjectSite;
+using BelvaRo.MvvM.ViewModels.ProjectSite;
 
 namespace BelvaRo.MvvM.Views.ProjectSite
 {
@@ -7,7 +8,7 @@ namespace BelvaRo.MvvM.Views.ProjectSite
         public ProjectSiteListPage(ProjectSiteSearchModel search)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new ProjectSiteListViewModel(search));
         }
     }
 }

@@ -1,4 +1,5 @@
 using BelvaRo.MvvM.Models.ProjectSite;
+using BelvaRo.MvvM.ViewModels.ProjectSite;
 
 namespace BelvaRo.MvvM.Views.ProjectSite
 {
@@ -7,7 +8,8 @@ namespace BelvaRo.MvvM.Views.ProjectSite
         public ProjectSiteMilestonesPage(ProjectSiteModel projectSite)
         {
             InitializeComponent();
-            Bind(null);
+            ProjectSiteMilestonesViewModel.Current_ProjectSiteStatic = projectSite;
+            Bind(new ProjectSiteMilestonesViewModel());
         }
     }
 }

@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.ProjectSite;
+
 namespace BelvaRo.MvvM.Views.ProjectSite
 {
     public partial class ProjectSiteTaskServicesPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.ProjectSite
         public ProjectSiteTaskServicesPage(string taskName, int projectSiteTaskId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new ProjectSiteTaskServicesViewModel(projectSiteTaskId));
         }
     }
 }

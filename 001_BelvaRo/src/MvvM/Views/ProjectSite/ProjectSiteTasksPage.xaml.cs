@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.ProjectSite;
+
 namespace BelvaRo.MvvM.Views.ProjectSite
 {
     public partial class ProjectSiteTasksPage : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.ProjectSite
         public ProjectSiteTasksPage(int projectSiteId, string projectSiteRef, int masterMissionId)
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new ProjectSiteTasksViewModel(projectSiteId, masterMissionId));
         }
     }
 }

@@ -1,3 +1,5 @@
+using BelvaRo.MvvM.ViewModels.ProjectSite;
+
 namespace BelvaRo.MvvM.Views.ProjectSite
 {
     public partial class SearchProjectSites : BasePage
@@ -5,7 +7,7 @@ namespace BelvaRo.MvvM.Views.ProjectSite
         public SearchProjectSites()
         {
             InitializeComponent();
-            Bind(null);
+            Bind(new SearchProjectSiteViewModel());
         }
     }
 }
