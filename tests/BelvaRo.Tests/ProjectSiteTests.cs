@@ -102,6 +102,11 @@ namespace BelvaRo.Tests
             Assert.Contains("Row: PS-0101", Type("Entry (Filter)", ""));
 
             Run("online");
+            Tap("Row: PS-0104");
+            Run("back");
+            string found = Type("Search (Search)", "airport");
+            Assert.Contains("Row: PS-0104", found);
+            Assert.DoesNotContain("PS-0101", found);
             string refreshed = Tap("Refresh: pull to refresh");
             Assert.DoesNotContain("PS-0104", refreshed);
             Assert.Contains("Button: Load more project sites", refreshed);
@@ -147,6 +152,45 @@ namespace BelvaRo.Tests
             Assert.Single(Requests("params=ProjectSiteTaskMilestoneId=503&forecastDate=2025-03-25&Is_External=False"));
             Assert.Single(Requests("params=ProjectSiteTaskMilestoneId=501&actualDate=2025-03-02&UserId=101"));
             Assert.Single(Requests("params=ProjectSiteTaskMilestoneId=504&StatusValue=1&UserId=101&MilestoneType=MS_G"));
+        }
+
+        /// <summary>Chooses a category and a first reason code on the reason code page and submits them.</summary>
+        static string SubmitReason(string category, string code)
+        {
+            Tap("Button: Select");
+            Run("answer " + category);
+            Tap("Button: Select");
+            Run("answer " + code);
+            Assert.Contains("successfully", Tap("Button: Submit"));
+            return Run("answer OK");
+        }
+
+        [Fact]
+        public void ReasonCodesAreAskedWhereTheRulesSayAndACancelRestoresTheDate()
+        {
+            OpenMilestones();
+            string reason = SaveDate("MS E", "Planned date", "2025-03-13");
+            Assert.Contains("Label: Change planned date", reason);
+            string cancelled = Tap("Button: Cancel");
+            Assert.Contains("Label: 2025-03-10", cancelled);
+            Assert.DoesNotContain("Label: 2025-03-13", cancelled);
+            Assert.Empty(Updates());
+
+            Assert.Contains("Label: Delay actual date", SaveDate("MS B", "Actual date", "2025-03-05"));
+            Assert.Contains("Label: 2025-03-05", SubmitReason("Customer", "Permit delay"));
+            Run("pick " + At("Label: MS B", "Picker") + " 1");
+            Assert.Contains("Label: Change status", Run("tap " + At("Label: MS B", "Picker", "Button: Save")));
+            SubmitReason("Subcontractor", "Crew unavailable");
+            Assert.True(At("Label: MS E", "Picker (Status): [On hold]") < At("Label: MS F"), "MS E is not on hold");
+
+            Assert.Single(Requests("ProjectSiteTaskMilestoneIds=501&ReasonHistory= Customer - Permit delay  ,&CurrentReasonAction=DelayActualDate&currentValue=2025-03-05&type=MS_B"));
+            Assert.Single(Requests("ProjectSiteTaskMilestoneIds=501,502&ReasonHistory= Subcontractor - Crew unavailable  ,&CurrentReasonAction=ChangeStatus&currentValue=2&type=MS_B&UserId=101&SR_Reason_IDs=31&MilestoneStatusHold=MS_B,MS_E"));
+            Assert.Empty(Requests("UpdateProjectSiteMilestone"));
+
+            Assert.Contains("Row: Change planned date | Weather", Tap("Button: Hold reasons"));
+            Run("back");
+            Assert.Contains("Row: Delay actual date | Site access", Run("tap " + At("Label: MS E", "Button: Hold reasons")));
+            Assert.Single(Requests("ReadProjectSiteMilestoneHoldReason/ methodType=Get params=ProjectSiteTaskMilestoneId=502"));
         }
 
         [Fact]

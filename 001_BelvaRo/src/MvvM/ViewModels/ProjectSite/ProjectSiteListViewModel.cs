@@ -491,14 +491,10 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
 
         public override void OnAppearing()
         {
-            // Only the backing field is cleared and no change is raised, so the bound list on
-            // screen stays as it was.
-            _projectSites = null;
         }
 
         public override void OnDisappearing()
         {
-            _projectSites = null;
         }
 
         #endregion
