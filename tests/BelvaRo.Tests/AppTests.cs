@@ -56,7 +56,7 @@ namespace BelvaRo.Tests
                 EditData(data => data["answers"].AsObject().Remove("GARRALIAHelp/GetHelpPageInfo?NamePage=GARRALIASearchWorkOrder"));
                 EditData(data => data["answers"].AsObject().Remove("GARRALIAHelp/GetHelpPageInfo"));
                 Tap("Toolbar: Help");
-                Assert.EndsWith("=> 404", Requests("GetHelpPageInfo").Single());
+                Assert.EndsWith("=> 404", Requests("callBackMethod=/GARRALIAHelp/GetHelpPageInfo").Single());
                 Assert.Contains("exceptionMessage=", Requests("AddMobileException").Single());
                 using (var database = SignInTests.Database())
                 {

@@ -90,13 +90,12 @@ namespace BelvaRo.Tests
             return line;
         }
 
-        /// <summary>The server's log lines of the requests whose callBackMethod holds the text.</summary>
-        public static string[] Requests(string method)
+        /// <summary>The server's log lines of the requests whose line holds the text.</summary>
+        public static string[] Requests(string text)
         {
             lock (StandInServer.Log)
             {
-                return StandInServer.Log.Where(l => l.Split(' ').Any(w => w.StartsWith("callBackMethod=")
-                    && w.Contains(method, StringComparison.OrdinalIgnoreCase))).ToArray();
+                return StandInServer.Log.Where(l => l.Contains(text, StringComparison.OrdinalIgnoreCase)).ToArray();
             }
         }
 

@@ -122,7 +122,7 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
         private async void OnTappedAccept()
         {
             ContingencyModel data = ContingencyDetails;
-            await Navigation.PushAsync(new AcceptContingency(data));
+            await StaticNavigation.PushAsync(new AcceptContingency(data));
 
             this.ReleaseTapLock();
         }
@@ -157,7 +157,7 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
             ContingencyModel data = ContingencyDetails;
            
 
-            await Navigation.PushAsync(new EditContingency(data));
+            await StaticNavigation.PushAsync(new EditContingency(data));
            
             this.ReleaseTapLock();
         }

@@ -117,7 +117,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                     default:
                         break;
                 }
-                await Navigation.PushAsync(new MilestoneHoldPage(_MilestoneType, "", projectSiteMilestone.SR_Project_Site_Task_Milestone_ID));
+                await StaticNavigation.PushAsync(new MilestoneHoldPage(_MilestoneType, "", projectSiteMilestone.SR_Project_Site_Task_Milestone_ID));
 
                 this.ReleaseTapLock(); 
             }
