@@ -62,6 +62,15 @@ namespace BelvaRo.Tests
             return Tap("Button: Sign in");
         }
 
+        /// <summary>Signs in, searches the work orders and opens a tab of one of them.</summary>
+        public static string OpenWorkOrderTab(string tab, string woRef = "WO-5001")
+        {
+            SignIn();
+            Tap("Button: Search");
+            Tap("Row: " + woRef);
+            return Tap("Row: " + tab);
+        }
+
         public static string Run(string command)
         {
             return Screen.Run(command);

@@ -9,25 +9,17 @@ namespace BelvaRo.Tests
     /// </summary>
     public class ContingencyTests
     {
-        static string OpenContingencies()
-        {
-            SignIn();
-            Tap("Button: Search");
-            Tap("Row: WO-5001");
-            return Tap("Row: Contingencies");
-        }
-
         /// <summary>Opens the details of the first contingency (701, no reason code needed).</summary>
         static string OpenFirst()
         {
-            OpenContingencies();
+            OpenWorkOrderTab("Contingencies");
             return Tap("Generator rental");
         }
 
         [Fact]
         public void TheListShowsTranslatedStatusesSendsTheMailAndOpensARow()
         {
-            string list = OpenContingencies();
+            string list = OpenWorkOrderTab("Contingencies");
             Assert.Contains("Night shift access | 1 | 11/10/2026 | Waiting for approval", list);
             Assert.Contains("Crane lift | 1 | 10/20/2026 | Accepted", list);
 
@@ -61,7 +53,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void AcceptAsksForAReasonCodeWhereTheServiceNeedsOne()
         {
-            OpenContingencies();
+            OpenWorkOrderTab("Contingencies");
             Tap("Night shift access");
             Tap("Button: Accept contingency");
             Pick("Picker (Responsibility)", 1);

@@ -19,18 +19,9 @@ namespace BelvaRo.Tests
 
         static string Saved(string name) => Path.Combine(Downloads, "ATLAS-GARRALIA-DOCs", name);
 
-        /// <summary>Signs in and opens the work order's Document tab.</summary>
-        static string OpenDocumentTab(string woRef = "WO-5001")
-        {
-            SignIn();
-            Tap("Button: Search");
-            Tap("Row: " + woRef);
-            return Tap("Row: Document");
-        }
-
         static string OpenWorkOrderDocuments()
         {
-            OpenDocumentTab();
+            OpenWorkOrderTab("Document");
             return Tap("Button: Work order documents");
         }
 
@@ -48,7 +39,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void TheDocumentTabCountsEachScopeAndOpensItsList()
         {
-            string types = OpenDocumentTab();
+            string types = OpenWorkOrderTab("Document");
 
             Assert.Contains("Button: Work order documents 3", types);
             Assert.Contains("Button: Site documents 2", types);
@@ -262,7 +253,7 @@ namespace BelvaRo.Tests
             {
                 EditData(d => d["answers"]["GARRALIAWorkOrders/GetAllWorkOrders"].AsArray()
                     .First(w => (string)w["PWO_ID"] == "5001")["WO_Ref"] = "WO#5001/A\\1");
-                OpenDocumentTab("WO#5001/A\\1");
+                OpenWorkOrderTab("Document", "WO#5001/A\\1");
                 Tap("Button: Work order documents");
                 Choose("Row: DOC-1201", "Download");
                 Run("answer Yes");

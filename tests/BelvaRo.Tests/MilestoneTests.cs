@@ -10,17 +10,9 @@ namespace BelvaRo.Tests
     /// </summary>
     public class MilestoneTests
     {
-        static string OpenMilestones()
-        {
-            SignIn();
-            Tap("Button: Search");
-            Tap("Row: WO-5001");
-            return Tap("Row: Milestones");
-        }
-
         static string Open(string milestone)
         {
-            OpenMilestones();
+            OpenWorkOrderTab("Milestones");
             return Tap("Row: " + milestone);
         }
 
@@ -40,7 +32,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void TheMilestonesTabListsFiltersAndSendsToTheSubco()
         {
-            string screen = OpenMilestones();
+            string screen = OpenWorkOrderTab("Milestones");
             Assert.Contains("Row: Tower built | Tower erection | North Hill | Active | Planned |", screen);
             Assert.Contains("Row: Power on | Power connection | River Bend | On hold | Delayed |", screen);
 
@@ -151,7 +143,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void HoldReasonsListAndOpenTheirInfo()
         {
-            OpenMilestones();
+            OpenWorkOrderTab("Milestones");
             Tap("Row: Power on");
             Run("back");
             string screen = Run("tap " + (Line("Row: Power on") + 1));

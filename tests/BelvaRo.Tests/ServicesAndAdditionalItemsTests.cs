@@ -14,17 +14,9 @@ namespace BelvaRo.Tests
         const string Delete = "GARRALIAAdditionalItems/DeleteAdditionalItems";
         const string AddButton = "GARRALIAAdditionalItems/EnableVisibleAddAdditionalItems";
 
-        static string OpenTab(string tab)
-        {
-            SignIn();
-            Tap("Button: Search");
-            Tap("Row: WO-5001");
-            return Tap("Row: " + tab);
-        }
-
         static string OpenSearch()
         {
-            OpenTab("Additional items");
+            OpenWorkOrderTab("Additional items");
             return Tap("Button: Add additional item");
         }
 
@@ -37,7 +29,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void ServicesLeadToActivitiesAndItemsAndEachListRefreshes()
         {
-            Assert.Contains("Row: SRV-502 | Power connection", OpenTab("Task services"));
+            Assert.Contains("Row: SRV-502 | Power connection", OpenWorkOrderTab("Task services"));
             Assert.Contains("Lay power cable", Tap("Row: SRV-502"));
             Assert.Contains("Power cable 16 mm2", Tap("Row: Lay power cable"));
             Tap("Refresh");
@@ -54,7 +46,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void AnAdditionalItemIsDeletedOnlyAfterConfirmationAndTheListReloads()
         {
-            string screen = OpenTab("Additional items");
+            string screen = OpenWorkOrderTab("Additional items");
             Assert.Contains("Row: CBL-010 | Cable tray 100 mm", screen);
             Assert.Contains("Button: Add additional item", screen);
             Assert.DoesNotContain("(disabled)", screen);
@@ -75,7 +67,7 @@ namespace BelvaRo.Tests
         {
             try
             {
-                OpenTab("Additional items");
+                OpenWorkOrderTab("Additional items");
                 EditData(d =>
                 {
                     d[Answers][AddButton] = JsonNode.Parse("{\"Visible\":true,\"Enable\":false}");

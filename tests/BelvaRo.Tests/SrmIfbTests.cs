@@ -10,18 +10,10 @@ namespace BelvaRo.Tests
     /// </summary>
     public class SrmIfbTests
     {
-        static string OpenTab(string tab)
-        {
-            SignIn();
-            Tap("Button: Search");
-            Tap("Row: WO-5001");
-            return Tap("Row: " + tab);
-        }
-
         [Fact]
         public void TheSrmTabShowsItsInfoAndOpensItsFourListsWithRefresh()
         {
-            string screen = OpenTab("SRM");
+            string screen = OpenWorkOrderTab("SRM");
             Assert.Contains("Label: jdoe", screen);
             Assert.Contains("Picker (Requester): [Anna Smith]", screen);
             Assert.Contains("Picker (Recipient): [South Site Team]", screen);
@@ -52,7 +44,7 @@ namespace BelvaRo.Tests
             EditData(data => data["answers"]["SDTSRM/GetSRMTransactionHistory"][1]["ISISCreationDate2"] = "");
             try
             {
-                OpenTab("SRM");
+                OpenWorkOrderTab("SRM");
                 string screen = Tap("Button: Transaction history");
 
                 Assert.Contains("Row: SC-9001 | 1 | jdoe | 02/20/2026 02:07 PM | Created", screen);
@@ -68,7 +60,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void IfbListsTheAuditsAcceptsRejectsWithACommentReloadsAndOpensDetails()
         {
-            string screen = OpenTab("IFB");
+            string screen = OpenWorkOrderTab("IFB");
             Assert.Contains("Row: WO-5001 | PS-701 | SV-801 | Cabling | Site audit | Normal | Waiting for approval", screen);
             Assert.Contains("Row: WO-5001 | PS-702 | SV-802 | Mounting | Site audit | Normal | Accepted", screen);
             Assert.Single(screen.Split('\n'), l => l.Contains("Button: Accept"));
@@ -97,7 +89,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void CancellingTheConfirmationOrTheRejectPromptSendsNothing()
         {
-            OpenTab("IFB");
+            OpenWorkOrderTab("IFB");
 
             Tap("Button: Accept");
             Run("answer Cancel");
