@@ -70,10 +70,6 @@ namespace BelvaRo.Droid.DependencyService.Global
         /// <summary>AES with a key derived from the device id; a random IV leads the Base64 text.</summary>
         public string Encrypt(string text)
         {
-            if (text == null)
-            {
-                return null;
-            }
             using (var aes = Aes.Create())
             {
                 aes.Key = Key();
@@ -87,29 +83,18 @@ namespace BelvaRo.Droid.DependencyService.Global
             }
         }
 
-        /// <summary>The text that Encrypt was given; text that Encrypt did not make comes back as it is.</summary>
+        /// <summary>The text that Encrypt was given.</summary>
         public string Decript(string text)
         {
-            if (string.IsNullOrEmpty(text))
+            var data = Convert.FromBase64String(text);
+            using (var aes = Aes.Create())
             {
-                return text;
-            }
-            try
-            {
-                var data = Convert.FromBase64String(text);
-                using (var aes = Aes.Create())
+                aes.Key = Key();
+                aes.IV = data.Take(16).ToArray();
+                using (var decryptor = aes.CreateDecryptor())
                 {
-                    aes.Key = Key();
-                    aes.IV = data.Take(16).ToArray();
-                    using (var decryptor = aes.CreateDecryptor())
-                    {
-                        return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 16, data.Length - 16));
-                    }
+                    return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, 16, data.Length - 16));
                 }
-            }
-            catch (Exception e) when (e is FormatException || e is CryptographicException || e is ArgumentException)
-            {
-                return text;
             }
         }
 
