@@ -5,8 +5,9 @@ using Xamarin.Forms;
 namespace BelvaRo.Base
 {
     /// <summary>
-    /// Base of every view model: busy state, the page's navigation (also kept in StaticNavigation
-    /// for view models reached without their page), the tap lock, and the page's lifecycle.
+    /// Base of every view model: busy state, the page's navigation (and in StaticNavigation that of
+    /// the page on screen, for view models reached without their page), the tap lock, and the
+    /// page's lifecycle.
     /// </summary>
     public class BaseViewModel : ViewModelBase, ITapLockMixin
     {
@@ -21,20 +22,14 @@ namespace BelvaRo.Base
             }
         }
 
-        INavigation _Navigation;
         /// <summary>
-        /// Set by the page; the latest one set is also StaticNavigation.
+        /// Set by the page.
         /// </summary>
-        public INavigation Navigation
-        {
-            get { return _Navigation; }
-            set
-            {
-                _Navigation = value;
-                StaticNavigation = value;
-            }
-        }
+        public INavigation Navigation { get; set; }
 
+        /// <summary>
+        /// Set by the page on screen as it appears.
+        /// </summary>
         public static INavigation StaticNavigation { get; set; }
 
         public TapLockMixinVars TapLockMixinVars { get; set; }
