@@ -62,12 +62,18 @@ namespace BelvaRo.Tests
             return Tap("Button: Sign in");
         }
 
-        /// <summary>Signs in, searches the work orders and opens a tab of one of them.</summary>
-        public static string OpenWorkOrderTab(string tab, string woRef = "WO-5001")
+        /// <summary>Signs in, searches the work orders with no filter and opens one's home.</summary>
+        public static string OpenWorkOrder(string woRef)
         {
             SignIn();
             Tap("Button: Search");
-            Tap("Row: " + woRef);
+            return Tap("Row: " + woRef);
+        }
+
+        /// <summary>Opens a tab of a work order's home.</summary>
+        public static string OpenWorkOrderTab(string tab, string woRef = "WO-5001")
+        {
+            OpenWorkOrder(woRef);
             return Tap("Row: " + tab);
         }
 

@@ -24,14 +24,6 @@ namespace BelvaRo.Tests
             return data["answers"][key];
         }
 
-        /// <summary>Signs in, searches with no filter and opens the work order's home.</summary>
-        static string OpenHome(string woRef)
-        {
-            SignIn();
-            Tap("Button: Search");
-            return Tap("Row: " + woRef);
-        }
-
         static string[] Tabs(string screen)
         {
             var rows = screen.Split('\n').Select(line => line.Trim()).Where(line => line.Contains(". Row: ")).Select(line => line.Substring(line.IndexOf("Row: ") + 5));
@@ -81,7 +73,7 @@ namespace BelvaRo.Tests
         {
             // WO-5002 is a Child without SRM; WO-5003 a Parent with SRM whose supplier's country
             // roles leave out SRM and IFB.
-            Assert.Equal(new[] { "Open project site", "Work order info", "Site info", "Task services", "Additional items", "Milestones", "Document" }, Tabs(OpenHome("WO-5002")));
+            Assert.Equal(new[] { "Open project site", "Work order info", "Site info", "Task services", "Additional items", "Milestones", "Document" }, Tabs(OpenWorkOrder("WO-5002")));
             Run("back");
             Assert.Equal(new[] { "Work order info", "Site info", "Task services", "Additional items", "Milestones", "Contingencies", "Document" }, Tabs(Tap("Row: WO-5003")));
             Run("back");
@@ -97,7 +89,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void TheInfoShowsReadWOInfoAndTheUpdateSendsWhatWasTypedWhileCancelKeepsIt()
         {
-            OpenHome("WO-5001");
+            OpenWorkOrder("WO-5001");
             string screen = Tap("Row: Work order info");
             Assert.Contains("Label: Install two antenna sectors", screen);
             Assert.Contains("Label: 3 sectors, 2x2 MIMO", screen);
@@ -125,7 +117,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void PriceRevisionIsOfferedByTheAmountRoleTheStatusAndPartialDCs()
         {
-            OpenHome("WO-5001");
+            OpenWorkOrder("WO-5001");
             Assert.Contains("Button: Price revision", Tap("Row: Work order info"));
             Run("back");
 
@@ -146,7 +138,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void PriceRevisionListsTheLinesAndAligningSendsAndShowsTheAlignedPrices()
         {
-            OpenHome("WO-5001");
+            OpenWorkOrder("WO-5001");
             Tap("Row: Work order info");
             string screen = Tap("Button: Price revision");
             Assert.Contains("Label: 1250.00 EUR", screen);
@@ -167,7 +159,7 @@ namespace BelvaRo.Tests
         [Fact]
         public void SiteInfoShowsTheSiteAndHandsItsCoordinatesToTheMapOnlyWhenItHasThem()
         {
-            OpenHome("WO-5001");
+            OpenWorkOrder("WO-5001");
             string screen = Tap("Row: Site info");
             Assert.Contains("Label: 12 Quay Street", screen);
             Assert.Contains("Label: Roof access through the building manager.", screen);
