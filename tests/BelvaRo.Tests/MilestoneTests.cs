@@ -54,6 +54,7 @@ namespace BelvaRo.Tests
             PickReason("Customer", "Access denied");
             Assert.Contains("Alert: ATLAS: The reason code was saved successfully.", Tap("Button: Submit"));
             Assert.Contains("Attribute: Completed late", Run("answer OK"));
+            Assert.Equal(2, Requests("ReadWOMilestones/ methodType=Get params=woId=5001&").Length);
 
             string sent = Assert.Single(Requests("AddMilestoneReasonCode"));
             Assert.Contains("woMilestoneIds=802&onePWOID=5001&ReasonHistoryMileo= Customer - Access denied  ,&CurrentReasonAction=DelayActualDate&currentValue=2024-04-20", sent);
@@ -115,7 +116,9 @@ namespace BelvaRo.Tests
             Open("Power on");
             Assert.Contains("Alert: ATLAS: Success", Tap("Button: Accept subcontractor changes"));
             Assert.Contains("woMilestoneId=803&CurrentAction=1&RejectionComment=&", Assert.Single(Requests("Accept_RejectMilestone")));
+            Assert.Single(Requests("ReadWOMilestones"));
             Run("answer OK");
+            Assert.Equal(2, Requests("ReadWOMilestones/ methodType=Get params=woId=5001&").Length);
             Run("back");
 
             Tap("Row: Tower built");

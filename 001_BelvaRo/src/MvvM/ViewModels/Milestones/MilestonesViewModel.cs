@@ -241,6 +241,12 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
             Project_Services_Count = model.Project_Services_Count;
             WO_Category = model.WO_Category;
 
+            // A saved milestone change sends "RefreshMilestones" with true; the list is read again.
+            MessagingCenter.Subscribe<string, bool>(this, "RefreshMilestones", (sender, refresh) =>
+            {
+                if (refresh) fetchData();
+            });
+
             fetchData();
         }
         private async void fetchData()
