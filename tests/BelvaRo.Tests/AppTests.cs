@@ -39,7 +39,7 @@ namespace BelvaRo.Tests
             Environment.SetEnvironmentVariable("BELVARO_API_URL", "http://127.0.0.1:1/api/atlaspost/");
 
             Assert.Contains("Label: Not connected", Run("resume"));
-            using (var database = SignInTests.Database())
+            using (var database = Database())
             {
                 Assert.NotEmpty(database.Table<Logger>().ToList());
             }
@@ -58,7 +58,7 @@ namespace BelvaRo.Tests
                 Tap("Toolbar: Help");
                 Assert.EndsWith("=> 404", Requests("callBackMethod=/GARRALIAHelp/GetHelpPageInfo").Single());
                 Assert.Contains("exceptionMessage=", Requests("AddMobileException").Single());
-                using (var database = SignInTests.Database())
+                using (var database = Database())
                 {
                     Assert.Empty(database.Table<Logger>().ToList());
                 }
@@ -66,7 +66,7 @@ namespace BelvaRo.Tests
                 EditData(data => data["answers"]["Exceptions/AddMobileException"] = "failure");
                 Run("back");
                 Tap("Toolbar: Help");
-                using (var database = SignInTests.Database())
+                using (var database = Database())
                 {
                     Assert.Single(database.Table<Logger>().ToList());
                 }
@@ -91,7 +91,7 @@ namespace BelvaRo.Tests
 
             Run("menu");
             Assert.Contains("Title: Sign in", Tap("Row: Log out"));
-            using (var database = SignInTests.Database())
+            using (var database = Database())
             {
                 Assert.Empty(database.Table<User>().ToList());
             }

@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using Android.StandIn;
 using BelvaRo.WebApi;
 using Microsoft.AspNetCore.Builder;
+using SQLite;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,6 +24,11 @@ namespace BelvaRo.Tests
 
         /// <summary>The copy of data.json that the server answers from.</summary>
         public static string DataFile { get; } = Path.Combine(Directory.CreateTempSubdirectory("belvaro-data").FullName, "data.json");
+
+        /// <summary>The app's database file on the stand-in device.</summary>
+        public static string DatabaseFile => Path.Combine(StandInDevice.FilesDir, "BelvaRo.db3");
+
+        public static SQLiteConnection Database() => new SQLiteConnection(DatabaseFile);
 
         /// <summary>The API address the app posts to.</summary>
         public static string ApiUrl { get; private set; }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.StandIn;
-using SQLite;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -33,8 +32,6 @@ namespace BelvaRo.Tests
         }
 
         static int Rows(string screen) => screen.Split('\n').Count(l => l.Contains(". Row: "));
-
-        static SQLiteConnection Database() => new SQLiteConnection(Path.Combine(StandInDevice.FilesDir, "BelvaRo.db3"));
 
         [Fact]
         public void TheDocumentTabCountsEachScopeAndOpensItsList()

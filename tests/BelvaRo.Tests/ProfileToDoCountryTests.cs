@@ -1,9 +1,7 @@
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.StandIn;
 using BelvaRo.DL.SQLite.Tables;
-using SQLite;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -97,7 +95,7 @@ namespace BelvaRo.Tests
             Assert.Contains("Alert: ATLAS: The country was set as default.", Tap("Button: Set as default"));
 
             Assert.Contains("params=branchId=21&loginId=101", Assert.Single(Requests("SetCountryAsDefault")));
-            using (var database = new SQLiteConnection(Path.Combine(StandInDevice.FilesDir, "BelvaRo.db3")))
+            using (var database = Database())
             {
                 var user = database.Table<User>().Single();
                 Assert.Equal("2", user.CurrentLoginCountry);

@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.StandIn;
-using SQLite;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -89,7 +87,7 @@ namespace BelvaRo.Tests
             Assert.Contains("Row: PS-0104", all);
             Assert.DoesNotContain("Load more", all);
             Assert.Single(Requests("startRowIndex=3&maximumRows=12"));
-            using (var database = new SQLiteConnection(Path.Combine(StandInDevice.FilesDir, "BelvaRo.db3")))
+            using (var database = Database())
             {
                 Assert.Equal(4, database.ExecuteScalar<int>("select count(*) from ProjectSiteModel"));
             }

@@ -1,10 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
-using Android.StandIn;
 using BelvaRo.DL.SQLite.Tables;
 using BelvaRo.Droid.DependencyService.Global;
-using SQLite;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -16,11 +13,6 @@ namespace BelvaRo.Tests
     /// </summary>
     public class SignInTests
     {
-        internal static SQLiteConnection Database()
-        {
-            return new SQLiteConnection(Path.Combine(StandInDevice.FilesDir, "BelvaRo.db3"));
-        }
-
         [Fact]
         public void AWrongPasswordShowsTheServersMessageAndKeepsTheLoginPage()
         {

@@ -2,7 +2,6 @@ using System.IO;
 using Android.StandIn;
 using BelvaRo.DL.SQLite.Tables;
 using BelvaRo.Droid.DependencyService.Global;
-using SQLite;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -14,13 +13,11 @@ namespace BelvaRo.Tests
     /// </summary>
     public class StartTests
     {
-        static string Database => Path.Combine(StandInDevice.FilesDir, "BelvaRo.db3");
-
         [Fact]
         public void WithoutAStoredUserTheLoginPageShows()
         {
             Assert.Contains("Title: Sign in", Start());
-            Assert.True(File.Exists(Database));
+            Assert.True(File.Exists(DatabaseFile));
         }
 
         [Fact]
@@ -68,7 +65,7 @@ namespace BelvaRo.Tests
             Run("push DropTables");
 
             Assert.True(Screen.Ended);
-            using (var database = new SQLiteConnection(Database))
+            using (var database = Database())
             {
                 Assert.Empty(database.GetTableInfo(nameof(User)));
             }
