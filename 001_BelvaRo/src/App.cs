@@ -86,8 +86,9 @@ namespace BelvaRo
                 catch (Exception)
                 {
                     // A failure while reading the stored user is reported as offline rather than
-                    // rethrown.
+                    // rethrown, and the login page is shown.
                     MessagingCenter.Send("App", "ConnectionStatus", false);
+                    MainPage = new NavigationPage(new LoginPage());
                 }
             }
             //Subscribe CRM invalid User
@@ -100,7 +101,8 @@ namespace BelvaRo
                 Exception e = exception as Exception;
                 if (e.Message.Contains("Invalid User."))
                 {
-                    Application.Current.MainPage = new LoginPage();
+                    Master = null;
+                    Application.Current.MainPage = new NavigationPage(new LoginPage());
                 }
                 else
                 {
@@ -120,7 +122,7 @@ namespace BelvaRo
                 }
                 else
                 {
-                    Master.Detail.Navigation.PushAsync(new NavigationPage(new ConnectionError()));
+                    Master.Detail.Navigation.PushAsync(new ConnectionError());
                     Master.IsPresented = false;
                 }
 
@@ -223,8 +225,9 @@ namespace BelvaRo
                 {
                     CurrentUserRepository CurrentUserRep = new CurrentUserRepository();
                     User user = CurrentUserRep.GetFirstOrDefault();
-                    ProfileSettingRep.deleteDataAsync(_ProfileSetting);
-                    CurrentUserRep.deleteDataAsync(user);
+                    // Waited for, so the constructor reads the stored user only once it is gone.
+                    ProfileSettingRep.deleteDataAsync(_ProfileSetting).Wait();
+                    CurrentUserRep.deleteDataAsync(user).Wait();
 
                 }
                 
@@ -391,6 +394,7 @@ namespace BelvaRo
                     }
                     else
                     {
+                        Master = null;
                         MainPage = new NavigationPage(new LoginPage());
                     }
                     #endregion

@@ -2,6 +2,7 @@
 // signs users in (GARRALIATokens/GenerateToken) and refuses tokens it did not issue.
 using System.Buffers.Text;
 using System.Collections.Concurrent;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -97,8 +98,9 @@ namespace BelvaRo.WebApi
             {
                 return (401, "Invalid User.");
             }
+            // params are read as the server reads a query string: URL decoded.
             JsonElement answer;
-            if ((!string.IsNullOrEmpty(post.@params) && data.Answers.TryGetValue(method + "?" + post.@params.ToLowerInvariant(), out answer))
+            if ((!string.IsNullOrEmpty(post.@params) && data.Answers.TryGetValue(method + "?" + WebUtility.UrlDecode(post.@params).ToLowerInvariant(), out answer))
                 || data.Answers.TryGetValue(method, out answer))
             {
                 return (200, answer.GetRawText());

@@ -38,12 +38,12 @@ namespace BelvaRo.Tests
             OpenFirst();
             Tap("Button: Accept contingency");
             Pick("Picker (Responsibility)", 1);
-            Type("Editor (Comment)", "Generator was needed");
+            Type("Editor (Comment)", "Generator & cable needed");
 
             Assert.Contains("Done successfully.", Tap("Button: Accept contingency"));
             string details = Run("answer OK");
 
-            Assert.Contains("WO_Contingency_SERVICEId=701&Contingency_SERVICE_ID=31&ReasonID=&ReasonName=&AcceptComment=Generator was needed&ResposabilityID=2&ResposabilityText='&Login_ID=101&woId=5001&Master_Missions_ID=8001", Requests("AcceptWOContignecyService")[0]);
+            Assert.Contains("WO_Contingency_SERVICEId=701&Contingency_SERVICE_ID=31&ReasonID=&ReasonName=&AcceptComment=Generator+%26+cable+needed&ResposabilityID=2&ResposabilityText='&Login_ID=101&woId=5001&Master_Missions_ID=8001", Requests("AcceptWOContignecyService")[0]);
             Assert.Contains("Label: Accepted", details);
             Assert.DoesNotContain("Button: Accept contingency", details);
             Run("back");
@@ -68,11 +68,11 @@ namespace BelvaRo.Tests
             Run("answer OK");
             Assert.Empty(Requests("AcceptWOContignecyService"));
 
-            Type("Editor (Free text)", "Gate locked");
+            Type("Editor (Free text)", "Gate & fence locked");
             Assert.Contains("Done successfully.", Tap("Button: Submit"));
             string accept = Run("answer OK");
 
-            Assert.Contains("WO_Contingency_SERVICEId=702&Contingency_SERVICE_ID=32&ReasonID=23&ReasonName=Gate locked&AcceptComment='&ResposabilityID=2", Requests("AcceptWOContignecyService")[0]);
+            Assert.Contains("WO_Contingency_SERVICEId=702&Contingency_SERVICE_ID=32&ReasonID=23&ReasonName=Gate+%26+fence+locked&AcceptComment='&ResposabilityID=2", Requests("AcceptWOContignecyService")[0]);
             Assert.Contains("Title: Accept contingency", accept);
             Assert.DoesNotContain("Button:", accept);
             Assert.Contains("Label: Accepted", Run("back"));
@@ -87,8 +87,8 @@ namespace BelvaRo.Tests
             Assert.Empty(Requests("RejectContingency"));
 
             Tap("Button: Reject");
-            Assert.Contains("The contingency was rejected.", Run("answer Price too high"));
-            Assert.Contains("params=PWO_ID=5001&Contingencyid=701&rejectComment=Price too high", Requests("RejectContingency")[0]);
+            Assert.Contains("The contingency was rejected.", Run("answer Price & rate too high"));
+            Assert.Contains("params=PWO_ID=5001&Contingencyid=701&rejectComment=Price+%26+rate+too+high", Requests("RejectContingency")[0]);
             Assert.Contains("Send contingencies", Run("answer OK"));
         }
 

@@ -183,11 +183,11 @@ namespace BelvaRo.Tests
                 string page = Tap("Button: Add miscellaneous document");
                 Assert.Contains("Picker (Category): [WO Ad-hoc]", page);
                 Assert.DoesNotContain("Button: Add miscellaneous document", page);
-                Type("Entry (Name)", "Cable test sheet");
+                Type("Entry (Name)", "Cable & duct sheet");
                 Pick("Picker (Owner)", 2);
 
                 Assert.Contains("The document was added.", Tap("Button: Add miscellaneous document"));
-                Assert.Contains("params=pWoId=5001&sRDocName=Cable test sheet&sRDocScopeId=2&sRDocCategoryId=401&Owner=3&", Assert.Single(Requests("AddNewAdHoc")));
+                Assert.Contains("params=pWoId=5001&sRDocName=Cable+%26+duct+sheet&sRDocScopeId=2&sRDocCategoryId=401&Owner=3&", Assert.Single(Requests("AddNewAdHoc")));
                 Assert.Contains("Title: Document", Run("answer OK"));
 
                 EditData(d => d["answers"]["GARRALIADocuments/AddNewAdHoc"] = "-1");

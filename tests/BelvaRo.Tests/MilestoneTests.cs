@@ -57,7 +57,7 @@ namespace BelvaRo.Tests
             Assert.Equal(2, Requests("ReadWOMilestones/ methodType=Get params=woId=5001&").Length);
 
             string sent = Assert.Single(Requests("AddMilestoneReasonCode"));
-            Assert.Contains("woMilestoneIds=802&onePWOID=5001&ReasonHistoryMileo= Customer - Access denied  ,&CurrentReasonAction=DelayActualDate&currentValue=2024-04-20", sent);
+            Assert.Contains("woMilestoneIds=802&onePWOID=5001&ReasonHistoryMileo=+Customer+-+Access+denied++%2C&CurrentReasonAction=DelayActualDate&currentValue=2024-04-20", sent);
             Assert.Contains("SR_Reason_IDs=21&", sent);
             Assert.Empty(Requests("UpdateActualDate"));
         }
@@ -128,11 +128,11 @@ namespace BelvaRo.Tests
             Assert.Contains("Alert: ATLAS: The rejection comment is required.", Run("answer "));
             Run("answer OK");
             Tap("Button: Reject subcontractor changes");
-            Run("answer crane arrives late");
+            Run("answer crane & hoist late");
 
             string[] sent = Requests("Accept_RejectMilestone");
             Assert.Equal(2, sent.Length);
-            Assert.Contains("woMilestoneId=802&CurrentAction=0&RejectionComment=crane arrives late&", sent[1]);
+            Assert.Contains("woMilestoneId=802&CurrentAction=0&RejectionComment=crane+%26+hoist+late&", sent[1]);
         }
 
         [Fact]

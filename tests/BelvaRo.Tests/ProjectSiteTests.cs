@@ -181,8 +181,8 @@ namespace BelvaRo.Tests
             SubmitReason("Subcontractor", "Crew unavailable");
             Assert.True(At("Label: MS E", "Picker (Status): [On hold]") < At("Label: MS F"), "MS E is not on hold");
 
-            Assert.Single(Requests("ProjectSiteTaskMilestoneIds=501&ReasonHistory= Customer - Permit delay  ,&CurrentReasonAction=DelayActualDate&currentValue=2025-03-05&type=MS_B"));
-            Assert.Single(Requests("ProjectSiteTaskMilestoneIds=501,502&ReasonHistory= Subcontractor - Crew unavailable  ,&CurrentReasonAction=ChangeStatus&currentValue=2&type=MS_B&UserId=101&SR_Reason_IDs=31&MilestoneStatusHold=MS_B,MS_E"));
+            Assert.Single(Requests("ProjectSiteTaskMilestoneIds=501&ReasonHistory=+Customer+-+Permit+delay++%2C&CurrentReasonAction=DelayActualDate&currentValue=2025-03-05&type=MS_B"));
+            Assert.Single(Requests("ProjectSiteTaskMilestoneIds=501,502&ReasonHistory=+Subcontractor+-+Crew+unavailable++%2C&CurrentReasonAction=ChangeStatus&currentValue=2&type=MS_B&UserId=101&SR_Reason_IDs=31&MilestoneStatusHold=MS_B,MS_E"));
             Assert.Empty(Requests("UpdateProjectSiteMilestone"));
 
             Assert.Contains("Row: Change planned date | Weather", Tap("Button: Hold reasons"));

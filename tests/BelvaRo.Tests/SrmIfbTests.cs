@@ -74,9 +74,9 @@ namespace BelvaRo.Tests
 
             Assert.Contains("Reject this audit?", Tap("Button: Reject"));
             Assert.Contains("Prompt: ATLAS: Why is the audit rejected?", Run("answer OK"));
-            Assert.Contains("The audit was rejected.", Run("answer labels missing"));
+            Assert.Contains("The audit was rejected.", Run("answer labels & seals missing"));
             Run("answer OK");
-            Assert.Contains("RejectReason=labels missing&actionTakerId=101&pwoId=5001", Assert.Single(Requests("RejectAudit")));
+            Assert.Contains("RejectReason=labels+%26+seals+missing&actionTakerId=101&pwoId=5001", Assert.Single(Requests("RejectAudit")));
             Assert.Equal(3, Requests("GetIFBTransactionsList").Length);
 
             Tap("Refresh: pull to refresh");

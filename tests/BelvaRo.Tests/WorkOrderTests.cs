@@ -99,12 +99,12 @@ namespace BelvaRo.Tests
             Tap("Button: Update");
             Assert.Contains("Alert: ATLAS: Nothing was changed.", Tap("Button: Update"));
             Run("answer OK");
-            Type("Editor (Description)", "New roof layout agreed");
+            Type("Editor (Description)", "Roof & mast layout agreed");
             Assert.Contains("Alert: ATLAS: The work order info was updated.", Tap("Button: Update"));
             screen = Run("answer OK");
             Assert.Contains("Title: Work order info", screen);
-            Assert.Contains("Label: New roof layout agreed", screen);
-            Assert.Contains("params=pwoId=5001&isInstallation=true&serviceDescription=New roof layout agreed&configuration=3 sectors, 2x2 MIMO", Assert.Single(Requests("UpdateWOInfo")));
+            Assert.Contains("Label: Roof & mast layout agreed", screen);
+            Assert.Contains("params=pwoId=5001&isInstallation=true&serviceDescription=Roof+%26+mast+layout+agreed&configuration=3+sectors%2C+2x2+MIMO", Assert.Single(Requests("UpdateWOInfo")));
 
             Tap("Button: Update");
             Type("Editor (Configuration)", "4 sectors");

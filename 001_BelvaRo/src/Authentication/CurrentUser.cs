@@ -91,8 +91,8 @@ namespace BelvaRo.Authentication
             CurrentUserRepository repository = new CurrentUserRepository();
             User user = repository.GetFirstOrDefault();
 
-            // Starts above the 20-minute limit so a missing session record takes the refresh
-            // branch.
+            // Starts above the 20-minute limit; a missing session record has nothing to refresh
+            // and gives no token.
             double SavedMinutes = 30.0;
 
             if(user != null)
@@ -109,14 +109,14 @@ namespace BelvaRo.Authentication
 
             // The threshold is strictly greater than 20, so a token exactly 20 minutes old is
             // reused as it is.
-            if (SavedMinutes > 20.0 || user.Token == null)
+            if (user != null && (SavedMinutes > 20.0 || user.Token == null))
             {
                 LoginServiceManager.RefreshToken(user);
             }
 
             // Reads the token from the same user object passed to RefreshToken, so the refreshed
             // value only appears here if RefreshToken updates that object.
-            return user.Token;
+            return user?.Token;
         }
 
 

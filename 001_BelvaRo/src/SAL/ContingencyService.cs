@@ -2,6 +2,7 @@ using BelvaRo.Authentication;
 using BelvaRo.Helpers.RestClient;
 using BelvaRo.MvvM.Models;
 using System.Collections.Generic;
+using System.Net;
 using System.Threading.Tasks;
 
 namespace BelvaRo.SAL
@@ -28,8 +29,7 @@ namespace BelvaRo.SAL
         }
 
         /// <summary>
-        /// The server expects "Contingencyid" and "rejectComment"; the comment text is not URL
-        /// encoded.
+        /// The server expects "Contingencyid" and "rejectComment"; the comment text is URL encoded.
         /// </summary>
         public static async Task<string> RejectContingency(string PWO_ID, string SR_WO_Contingency_Service_ID, string RejectComment)
         {
@@ -38,7 +38,7 @@ namespace BelvaRo.SAL
             {
                 callBackMethod = "/GARRALIAContingencies/RejectContingency/",
                 methodType = "POST",
-                @params = string.Format("PWO_ID={0}&Contingencyid={1}&rejectComment={2}", PWO_ID, SR_WO_Contingency_Service_ID, RejectComment)
+                @params = string.Format("PWO_ID={0}&Contingencyid={1}&rejectComment={2}", PWO_ID, SR_WO_Contingency_Service_ID, WebUtility.UrlEncode(RejectComment))
             };
 
             return await _ContingencyService.ReadDataPostAsync(_PostDataObject, CurrentUser.GetToken());
@@ -111,7 +111,7 @@ namespace BelvaRo.SAL
             {
                 callBackMethod = "/GARRALIAContingencies/AcceptWOContignecyService/",
                 methodType = "POST",
-                @params = string.Format("WO_Contingency_SERVICEId={0}&Contingency_SERVICE_ID={1}&ReasonID={2}&ReasonName={3}&AcceptComment={4}&ResposabilityID={5}&ResposabilityText={6}&Login_ID={7}&woId={8}&Master_Missions_ID={9}", WO_Contingency_SERVICEId, Contingency_SERVICE_ID, ReasonID, ReasonName, (AcceptComment == null || AcceptComment == "" ? "'" : AcceptComment), ResposabilityID, (ResposabilityText == null || ResposabilityText == "" ? "'" : ResposabilityText), Login_ID, woId, Master_Missions_ID)
+                @params = string.Format("WO_Contingency_SERVICEId={0}&Contingency_SERVICE_ID={1}&ReasonID={2}&ReasonName={3}&AcceptComment={4}&ResposabilityID={5}&ResposabilityText={6}&Login_ID={7}&woId={8}&Master_Missions_ID={9}", WO_Contingency_SERVICEId, Contingency_SERVICE_ID, ReasonID, WebUtility.UrlEncode(ReasonName), (AcceptComment == null || AcceptComment == "" ? "'" : WebUtility.UrlEncode(AcceptComment)), ResposabilityID, (ResposabilityText == null || ResposabilityText == "" ? "'" : WebUtility.UrlEncode(ResposabilityText)), Login_ID, woId, Master_Missions_ID)
             };
             return await _ContingencyService.ReadDataPostAsync(_PostDataObject, CurrentUser.GetToken());
         }

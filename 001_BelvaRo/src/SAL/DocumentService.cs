@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Net;
 using BelvaRo.Helpers.RestClient;
 using BelvaRo.MvvM.Models.Document;
 using System.Threading.Tasks;
@@ -265,19 +267,19 @@ namespace BelvaRo.SAL
         }
 
         /// <summary>
-        /// Values are joined with no URL escaping, so '&amp;' in sRDocName would break the
-        /// parameter list.
+        /// The free-text name is URL escaped; the date is written with the invariant
+        /// culture's slashes.
         /// </summary>
         private static string GetMiscellaneousParams(AdhocAdd miscellaneousToAdd)
         {
             return "pWoId=" + miscellaneousToAdd.pWoId
-                + "&sRDocName=" + miscellaneousToAdd.sRDocName
+                + "&sRDocName=" + WebUtility.UrlEncode(miscellaneousToAdd.sRDocName)
                 + "&sRDocScopeId=" + miscellaneousToAdd.sRDocScopeId
                 + "&sRDocCategoryId=" + miscellaneousToAdd.sRDocCategoryId
                 + "&Owner=" + miscellaneousToAdd.Owner
                 + "&languageId=" + miscellaneousToAdd.languageId
                 + "&lastUpdateId=" + miscellaneousToAdd.lastUpdateId
-                + "&lastUpdateDate=" + miscellaneousToAdd.lastUpdateDate.ToString("MM/dd/yyyy HH:mm:ss")
+                + "&lastUpdateDate=" + miscellaneousToAdd.lastUpdateDate.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture)
                 + "&creatorId=" + miscellaneousToAdd.creatorId
                 + "&groupId=" + miscellaneousToAdd.groupId
                 + "&accessGroup=" + miscellaneousToAdd.accessGroup

@@ -2,6 +2,7 @@ using BelvaRo.Authentication;
 using BelvaRo.Helpers.RestClient;
 using BelvaRo.MvvM.Models.IFB;
 using System.Collections.Generic;
+using System.Net;
 using System.Threading.Tasks;
 
 namespace BelvaRo.SAL
@@ -60,13 +61,12 @@ namespace BelvaRo.SAL
         }
 
         /// <summary>
-        /// Rejects an audit with a reason. The comment is free text inserted without URL encoding,
-        /// so characters such as '&amp;' or '#' will truncate or split the parameters.
+        /// Rejects an audit with a reason. The comment is free text, URL encoded.
         /// </summary>
         public static async Task<string> Reject(string Transactions_ID, string rejectComment, int actionRoleId, int actionTakerId, int pwoId, int projectServiceId)
         {
             RestClient<string> _IFBService = new RestClient<string>();
-            string _ParamsIFB = "Transactions_ID=" + Transactions_ID + "&actionRoleId=" + actionRoleId.ToString() + "&RejectReason=" + rejectComment +
+            string _ParamsIFB = "Transactions_ID=" + Transactions_ID + "&actionRoleId=" + actionRoleId.ToString() + "&RejectReason=" + WebUtility.UrlEncode(rejectComment) +
                                 "&actionTakerId=" + actionTakerId.ToString() + "&pwoId=" + pwoId.ToString() + "&projectServiceId=" + projectServiceId.ToString() +
                                 "&countryId=" + CurrentUser.CountryId + "&loginId=" + CurrentUser.UserId.ToString();
             PostDataObject _PostDataObject = new PostDataObject

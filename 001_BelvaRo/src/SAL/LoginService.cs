@@ -288,9 +288,8 @@ namespace BelvaRo.SAL
                         string url = RestClient<string>.GetAPIUrl().Result;
                         if (!String.IsNullOrEmpty(url))
                         {
-                            // Not awaited, so the retry below may begin before the new address has
-                            // been saved.
-                            EditSetting(url);
+                            // Waits for the new address to be saved before the retry below.
+                            EditSetting(url).Wait();
                             ExceptionApi = true;
                             // Falls through to the async Login and blocks on its result.
                             return Login(CSL, Password).Result;
@@ -301,7 +300,7 @@ namespace BelvaRo.SAL
                             url = RestClient<string>.GetAPIUrl().Result;
                             if (!String.IsNullOrEmpty(url))
                             {
-                                EditSetting(url);
+                                EditSetting(url).Wait();
                                 ExceptionApi = true;
                                 return Login(CSL, Password).Result;
                             }
@@ -364,11 +363,11 @@ namespace BelvaRo.SAL
                     // running when this method returns.
                     userRepository.editDataAsync(currentUser);
                 }
-                else
+                else if (tokenUser.ErrorMessage != AppResources.AtlasServerConnectionFailed)
                 {
-                    // Any error message, including a connection failure, deletes the stored user.
-                    // On iOS this is reported through the "CRM" message; on other platforms it is
-                    // thrown.
+                    // Any other error message deletes the stored user; a connection failure keeps
+                    // it, as its credentials were not refused. On iOS this is reported through the
+                    // "CRM" message; on other platforms it is thrown.
                     userRepository.deleteDataAsync(currentUser);
                     if (Device.OS == TargetPlatform.iOS)
                     {

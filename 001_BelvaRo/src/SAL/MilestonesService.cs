@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Threading.Tasks;
 using BelvaRo.Helpers.RestClient;
 using BelvaRo.Authentication;
@@ -10,7 +11,7 @@ namespace BelvaRo.SAL
 {
     /// <summary>
     /// Wraps the milestone endpoints. Every call sends the current user's token, and parameters are
-    /// joined into a query-style string without escaping.
+    /// joined into a query-style string; only the free-text values are escaped.
     /// </summary>
     public class MilestonesService
     {
@@ -113,8 +114,8 @@ namespace BelvaRo.SAL
         }
 
         /// <summary>
-        /// RejectionComment defaults to empty, which is the accept case. Its text goes straight
-        /// into the parameter string, so '&amp;' or '=' inside it would split the value.
+        /// RejectionComment defaults to empty, which is the accept case. Its text is URL encoded
+        /// into the parameter string.
         /// </summary>
         public static async Task<string> Accept_RejectMilestone(int SR_WO_Milestone_Id, string CurrentAction, string RejectionComment = "")
         {
@@ -124,7 +125,7 @@ namespace BelvaRo.SAL
             {
                 callBackMethod = "/GARRALIAMilestones/Accept_RejectMilestone",
                 methodType = "POST",
-                @params = string.Format("woMilestoneId={0}&CurrentAction={1}&RejectionComment={2}&UserId={3}", SR_WO_Milestone_Id, CurrentAction, RejectionComment, CurrentUser.UserId)
+                @params = string.Format("woMilestoneId={0}&CurrentAction={1}&RejectionComment={2}&UserId={3}", SR_WO_Milestone_Id, CurrentAction, WebUtility.UrlEncode(RejectionComment), CurrentUser.UserId)
             };
 
             return await restClient.ReadDataPostAsync(postData, CurrentUser.GetToken());
@@ -160,7 +161,7 @@ namespace BelvaRo.SAL
                 callBackMethod = "/GARRALIAMilestones/AddMilestoneReasonCode",
                 methodType = "POST",
                 @params = string.Format("woMilestoneIds={0}&onePWOID={1}&ReasonHistoryMileo={2}&CurrentReasonAction={3}&currentValue={4}&UserId={5}&SR_Reason_IDs={6}&MilestoneStatusHold={7}"
-                    , woMilestoneIds, PWOID, ReasonHistoryMileo, CurrentReasonAction, currentValue, CurrentUser.UserId, SR_Reason_IDs,MilestoneStatusHold)
+                    , woMilestoneIds, PWOID, WebUtility.UrlEncode(ReasonHistoryMileo), CurrentReasonAction, currentValue, CurrentUser.UserId, SR_Reason_IDs,MilestoneStatusHold)
             };
 
             return await restClient.ReadDataPostAsync(postData, CurrentUser.GetToken());

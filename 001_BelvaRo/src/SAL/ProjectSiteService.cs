@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 
@@ -232,8 +233,8 @@ namespace BelvaRo.SAL
 
         /// <summary>
         /// ProjectSiteTaskMilestoneIds and SR_Reason_IDs are plural, so one call can cover several
-        /// milestones. MilestoneType is sent under the key "type", not "MilestoneType". Values are
-        /// not URL encoded, so reason text containing '&amp;' would split the parameters.
+        /// milestones. MilestoneType is sent under the key "type", not "MilestoneType". The reason
+        /// text is URL encoded.
         /// </summary>
         public static async Task<string> AddMilestoneReasonCode(string ProjectSiteTaskMilestoneIds, string ReasonHistory, string CurrentReasonAction, string currentValue, string MilestoneType, string SR_Reason_IDs, string MilestoneStatusHold)
         {
@@ -242,7 +243,7 @@ namespace BelvaRo.SAL
             {
                 callBackMethod = "/GARRALIAProjectSite/AddProjectSiteMilestoneReasonCode/",
                 methodType = "Post",
-                @params = string.Format("ProjectSiteTaskMilestoneIds={0}&ReasonHistory={1}&CurrentReasonAction={2}&currentValue={3}&type={4}&UserId={5}&SR_Reason_IDs={6}&MilestoneStatusHold={7}", ProjectSiteTaskMilestoneIds, ReasonHistory, CurrentReasonAction, currentValue, MilestoneType, CurrentUser.UserId, SR_Reason_IDs , MilestoneStatusHold )
+                @params = string.Format("ProjectSiteTaskMilestoneIds={0}&ReasonHistory={1}&CurrentReasonAction={2}&currentValue={3}&type={4}&UserId={5}&SR_Reason_IDs={6}&MilestoneStatusHold={7}", ProjectSiteTaskMilestoneIds, WebUtility.UrlEncode(ReasonHistory), CurrentReasonAction, currentValue, MilestoneType, CurrentUser.UserId, SR_Reason_IDs , MilestoneStatusHold )
             };
             return await client.ReadDataPostAsync(info, CurrentUser.GetToken());
         }

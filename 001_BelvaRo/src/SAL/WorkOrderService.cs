@@ -6,6 +6,7 @@ using BelvaRo.Resx;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Net;
 using System.Threading.Tasks;
 
 namespace BelvaRo.SAL
@@ -35,14 +36,14 @@ namespace BelvaRo.SAL
         public static async Task<List<WorkOrderModel>> ReadAllWorkOrders(int Start, int End, SearchSDTWO WOSearch, int SR_Project_Site_ID, String action = "")
         {
 
-            // Category is passed as WOSearch.CategoryWO unchanged, while CountReadAllWorkOrders
-            // maps it to a fixed English value first.
+            // The localised category label is mapped to the fixed value, as in CountReadAllWorkOrders.
             var inputData = new
             {
                 UserId = Authentication.CurrentUser.UserId,
                 WO_Item_Country_ID = Authentication.CurrentUser.CountryId,
                 WO_Ref = WOSearch.WO_Ref,
-                Category = WOSearch.CategoryWO,
+                Category = WOSearch.CategoryWO == AppResources.WO_Category_Normal ? "Normal" : WOSearch.CategoryWO == AppResources.WO_Category_Child ? "Child"
+                    : WOSearch.CategoryWO == AppResources.WO_Category_Parent ? "Parent" : "",
                 PWO_Status_ID = WOSearch.PWO_Status_ID,
                 Supplier_ID = WOSearch.Supplier_ID,
                 Customer_ID = WOSearch.Customer_ID,
@@ -120,8 +121,8 @@ namespace BelvaRo.SAL
         }
 
         /// <summary>
-        /// Fields are placed in the query string by string.Format without URL encoding, so a
-        /// description containing "&amp;" or "=" would split into extra parameters.
+        /// Fields are placed in the query string by string.Format; the free-text description and
+        /// configuration are URL encoded.
         /// </summary>
         public static async Task<String> UpdateWOInfo(WorkOrderModel WorkOrder)
         {
@@ -130,7 +131,7 @@ namespace BelvaRo.SAL
             {
                 callBackMethod = "GARRALIAWorkorders/UpdateWOInfo",
                 methodType = "POST",
-                @params = string.Format("pwoId={0}&isInstallation={1}&serviceDescription={2}&configuration={3}", WorkOrder.PWO_ID, WorkOrder.Is_Installation, WorkOrder.Service_Description, WorkOrder.Configuration)
+                @params = string.Format("pwoId={0}&isInstallation={1}&serviceDescription={2}&configuration={3}", WorkOrder.PWO_ID, WorkOrder.Is_Installation, WebUtility.UrlEncode(WorkOrder.Service_Description), WebUtility.UrlEncode(WorkOrder.Configuration))
             };
             return await client.ReadDataPostAsync(o, Authentication.CurrentUser.GetToken());
         }

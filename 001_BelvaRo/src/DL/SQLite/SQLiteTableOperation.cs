@@ -15,10 +15,9 @@ namespace BelvaRo.DL.SQLite
 	public class SQLiteTableOperation<T> : ISQLiteTableOperation<T> where T : new() 
 	{
 		/// <summary>
-		/// Static per closed generic type, so it serialises writes only among operations on the
-		/// same T.
+		/// The connection shared by every table type, so it serialises writes across all of them.
 		/// </summary>
-		private static object locker = new object();
+		private object locker { get { return database; } }
 		private SQLiteConnection database;
 
 
@@ -41,8 +40,8 @@ namespace BelvaRo.DL.SQLite
 		{
 			try{
 				lock (locker) {
-					// last_insert_rowid is read under the same lock so no other insert through
-					// this lock can change it in between.
+					// last_insert_rowid is read under the same lock so no other insert on the
+					// shared connection can change it in between.
 					if (database.Insert (data) > 0) {
 						return database.ExecuteScalar<int> ("SELECT last_insert_rowid();");
 					} else {

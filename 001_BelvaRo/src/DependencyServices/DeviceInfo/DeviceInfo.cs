@@ -21,20 +21,19 @@ namespace BelvaRo.DependencyServices.DeviceInfo
         {
             try
             {
-                // ConvertToShortDateTime never returns null when it succeeds, so .Value does not
-                // throw for that reason.
+                // ConvertToShortDateTime returns null for a null or empty date, which is given back
+                // as it is.
                 DateTime? DateTime = ConvertToShortDateTime(Date);
-                return DateTime.Value.ToString(AppConfiguration.DeviceDateFormat);
+                return DateTime?.ToString(AppConfiguration.DeviceDateFormat) ?? Date;
 
             }
             catch (Exception ex)
             {
                 try
                 {
-                    // A new App instance is created only to log the exception; on any failure the
-                    // input string is returned unchanged.
-                    var app = new App();
-                    app.LogExceptionAsync(ex);
+                    // The running app logs the exception; on any failure the input string is
+                    // returned unchanged.
+                    ((App)Application.Current).LogExceptionAsync(ex);
                     return Date;
 
                 }
@@ -56,19 +55,20 @@ namespace BelvaRo.DependencyServices.DeviceInfo
             try
             {               
                 DateTime dateTime;
-                // A date that the models already give in the device's format (ConvertToShortDate)
-                // is read back in that format. When both fail, dateTime is DateTime.MinValue and no
-                // exception is raised, so the catch below is not reached for bad formats.
+                // A null or empty date is no date. A date that the models already give in the
+                // device's format (ConvertToShortDate) is read back in that format. When both
+                // fail, ParseExact throws and the catch below tries the general conversion.
+                if (string.IsNullOrEmpty(Date))
+                    return null;
                 if (!DateTime.TryParseExact(Date, AppConfiguration.ServerDateFormat, null, DateTimeStyles.None, out dateTime))
-                    DateTime.TryParseExact(Date, AppConfiguration.DeviceDateFormat, null, DateTimeStyles.None, out dateTime);
+                    dateTime = DateTime.ParseExact(Date, AppConfiguration.DeviceDateFormat, null);
                 return dateTime;               
             }
             catch(Exception ex)
             {                            
                 try
                 {
-                    var app = new App();
-                    app.LogExceptionAsync(ex);
+                    ((App)Application.Current).LogExceptionAsync(ex);
                     // Convert.ToDateTime may itself throw here, and the exception then reaches the
                     // caller.
                     return Convert.ToDateTime(Date);

@@ -39,9 +39,8 @@ namespace BelvaRo.MvvM.Models
         {
             get
             {
-                // Passes the raw backing field, so an empty date still reaches the converter, and
-                // .Value assumes a non-null result.
-                return DeviceInfo.ConvertToShortDateTime(_ReceivedDate).Value.ToString(AppConfiguration.DeviceDateFormat);
+                // Passes the raw backing field; an empty date is given back as it is.
+                return DeviceInfo.ConvertToShortDate(_ReceivedDate);
             }
         }
         public string PROJECT_SERVICES_REF { get; set; }

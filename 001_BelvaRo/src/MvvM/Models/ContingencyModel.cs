@@ -10,9 +10,9 @@ namespace BelvaRo.MvvM.Models
     public class ContingencyModel
     {
         /// <summary>
-        /// This attribute sits on a string key; SQLite-net auto-increment applies to integer keys.
+        /// The server's id is the key; being a string, it is not auto-incremented.
         /// </summary>
-        [PrimaryKey, AutoIncrement]
+        [PrimaryKey]
 
         public string SR_WO_Contingency_SERVICE_ID { get; set; }
         public string Master_Missions_ID { get; set; }

@@ -227,8 +227,10 @@ namespace BelvaRo.MvvM.ViewModels
             
                 IsRunning = true;
                 
-                _ToDoListInfo = new ObservableCollection<ToDoList>();
-                ToDoListInfo.CollectionChanged += ContentCollectionChanged;
+                // Each load adds to its own collection, so a refresh during a load does not add
+                // the same tasks twice to the list shown.
+                var toDoList = _ToDoListInfo = new ObservableCollection<ToDoList>();
+                toDoList.CollectionChanged += ContentCollectionChanged;
 
 
                 // Tasks appear in this order, and the country-enabled tasks are appended after
@@ -238,12 +240,13 @@ namespace BelvaRo.MvvM.ViewModels
 
                 var json = await CountryServiceManger.ReadCountryProperties();
                 
-                if(json.Contingency_Enabled)
+                // A request that failed (and was reported) gives null, which enables nothing.
+                if(json != null && json.Contingency_Enabled)
                 {
                     actions.Add("Get_WOsContingency");
                 }
                 
-                if (json.IFB_Enabled)
+                if (json != null && json.IFB_Enabled)
                 {
                     actions.Add("Get_WOSelfAssessmentRequest");
                 }
@@ -252,9 +255,11 @@ namespace BelvaRo.MvvM.ViewModels
                 foreach (var action in actions)
                 {
                         var jsonResult = await ToDoListServiceManager.ReadAllToDoList(action);
+                        if (jsonResult == null)
+                            continue;
                         
                         jsonResult.MyToDoList = AppResources.ResourceManager.GetString("ToDo_" + action.Replace('-', '_'));
-                        ToDoListInfo.Add(jsonResult);
+                        toDoList.Add(jsonResult);
                 }
 
                 IsRunning = false;

@@ -22,13 +22,15 @@ namespace BelvaRo.UI.Controls
 
         /// <summary>
         /// Two-way, so a view model can bind a nullable date; the base Date property cannot hold
-        /// null.
+        /// null. A binding sets the value without the property's setter, so the change itself
+        /// updates the date shown.
         /// </summary>
         public static readonly BindableProperty NullableDateProperty =
             BindableProperty.Create<BindableDatePicker, DateTime?>(
                 p => p.NullableDate,
                 default(DateTime?),
-                BindingMode.TwoWay);
+                BindingMode.TwoWay,
+                propertyChanged: (picker, oldDate, newDate) => ((BindableDatePicker)picker).UpdateDate());
 
         public static readonly BindableProperty DateChangedProperty =
             BindableProperty.Create<BindableDatePicker, Command>(

@@ -21,10 +21,10 @@ namespace BelvaRo.UI.Controls {
 			lbl = new Label() { TextColor = isConnectedToInternet ? Color.Green : Color.FromHex("#E69434"), Text = isConnectedToInternet ? AppResources.Connected : AppResources.NotConnected, Margin = new Thickness(5, 2, 0, 2), FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)) };
 			this.Children.Add(lbl);
 
-			// Both subscriptions expect a string sender. "ConnectionStatus" switches text and
-			// colour. "ConnectionStatusText" shows any message in the offline colour and leaves
-			// isConnectedToInternet unchanged.
-			MessagingCenter.Subscribe<string, Boolean>("me", "ConnectionStatus", (string sender, Boolean isConnected) => {
+			// Both subscriptions expect a string sender and are held for this footer, so they end
+			// with it. "ConnectionStatus" switches text and colour. "ConnectionStatusText" shows
+			// any message in the offline colour and leaves isConnectedToInternet unchanged.
+			MessagingCenter.Subscribe<string, Boolean>(this, "ConnectionStatus", (string sender, Boolean isConnected) => {
 				isConnectedToInternet = isConnected;
 				if ( isConnected ) {
 					lbl.Text = AppResources.Connected;
@@ -37,7 +37,7 @@ namespace BelvaRo.UI.Controls {
 
 			});
 
-			MessagingCenter.Subscribe<string, string>("me", "ConnectionStatusText", (string sender, string message) => {
+			MessagingCenter.Subscribe<string, string>(this, "ConnectionStatusText", (string sender, string message) => {
 				lbl.Text = message;
 				lbl.TextColor = Color.FromHex("#E69434");
 			});

@@ -22,13 +22,17 @@ namespace BelvaRo.Droid
     [Service]
     public class DownloadService : IntentService
     {
-        protected override async void OnHandleIntent(Intent intent)
+        /// <summary>
+        /// Waits for the download and the save, so the service's work ends only when the document
+        /// is stored.
+        /// </summary>
+        protected override void OnHandleIntent(Intent intent)
         {
             var Info = JsonConvert.DeserializeObject<DocumentDownloadInfo>(intent.GetStringExtra("DocumentDownloadInfo"));
 
             if (Info.SR_Document_Version_ID > 0)
             {
-                var model = await DocumentServiceManager.DownloadDocument(Info.SR_Document_Version_ID);
+                var model = DocumentServiceManager.DownloadDocument(Info.SR_Document_Version_ID).Result;
                 DocumentDwonloadTableRepository _DocumentDwonloadTableRepository = new DocumentDwonloadTableRepository();
                 if (model != null)
                 {
@@ -41,12 +45,16 @@ namespace BelvaRo.Droid
                         filename_mob = Path.GetFileNameWithoutExtension(model.file_name);
                         NotifyCat = Path.GetExtension(model.file_name);
                     }
+                    else
+                    {
+                        filename_mob = Path.GetFileName(model.file_name);
+                    }
                     if (Info.PWO_Ref != null)
                     {
                         filename_mob += "_" + Info.PWO_Ref.Replace("#", "_").Replace("/", "_").Replace("\\", "_");
                     }
 
-                    DownloadPath = await new DownloadDocument_Android().SaveFile(filename_mob + NotifyCat, model.document_stream);
+                    DownloadPath = new DownloadDocument_Android().SaveFile(filename_mob + NotifyCat, model.document_stream).Result;
                     if (DownloadPath != "failure")
                     {
                         _DocumentDwonloadTableRepository.insertData(new DocumentDwonloadTable

@@ -178,9 +178,12 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
                 {
                     if (this.AcquireTapLock())
                     {
-                        // A null item returns before ReleaseTapLock runs, so the lock is still
-                        // held afterwards.
-                        if (item == null) return;
+                        // A null item releases the lock and returns.
+                        if (item == null)
+                        {
+                            this.ReleaseTapLock();
+                            return;
+                        }
 
                         // Only the local lambda parameter is cleared here.
                         item = null;

@@ -378,6 +378,7 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
                         {
                             if (item == null)
                             {
+                                this.ReleaseTapLock();
                                 return;
                             }
 

@@ -188,11 +188,12 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
             {
                 return new Command(() =>
                 {
+                    // No release here, because AcceptContingency_Method releases the lock once
+                    // its service call and alerts are done.
                     if (this.AcquireTapLock())
                     {
                         AcceptContingency_Method();
                     }
-                    this.ReleaseTapLock();
                 });
             }
         }
@@ -224,6 +225,12 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
 
             // Carries the current selection, the responsibility text and the comment over to the
             // reason code page. A responsibility must already be selected.
+            if (SelectPickerContingencyResponsibility == null)
+            {
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.ValidationContingency, AppResources.OK);
+                this.ReleaseTapLock();
+                return;
+            }
             var AccModelProperties = new AcceptContingencyModel
             {
                 SR_WO_Contingency_SERVICE_ID = Contingency.SR_WO_Contingency_SERVICE_ID,
@@ -268,9 +275,9 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
         {
             if (CrossConnectivity.Current.IsConnected)
             {
-                // A missing responsibility id, or an id of "0" or "1", is rejected with the
-                // validation message.
-                if (SelectPickerContingencyResponsibility.Contingency_Responsibility_ID != null && SelectPickerContingencyResponsibility.Contingency_Responsibility_ID != "0" && SelectPickerContingencyResponsibility.Contingency_Responsibility_ID != "1")
+                // A missing responsibility or responsibility id, or an id of "0" or "1", is
+                // rejected with the validation message.
+                if (SelectPickerContingencyResponsibility != null && SelectPickerContingencyResponsibility.Contingency_Responsibility_ID != null && SelectPickerContingencyResponsibility.Contingency_Responsibility_ID != "0" && SelectPickerContingencyResponsibility.Contingency_Responsibility_ID != "1")
                 {
                     if (SelectPickerContingencyResponsibility.Contingency_Responsibility_NAME != AppResources.Contingency_Responsibility_NAME_Other_Responsibility && ContingencyResponsibility != null || ContingencyResponsibility != "")
                     {
@@ -311,6 +318,8 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
             {
                 await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.NoInternetConnection, AppResources.OK);
             }
+            // This releases the lock taken in AcceptContingency_Clicked.
+            this.ReleaseTapLock();
         }
     }
 }

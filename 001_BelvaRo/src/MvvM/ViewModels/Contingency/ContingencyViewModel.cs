@@ -139,8 +139,9 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
                     {
                         if (item == null)
                         {
-                            // This returns while still holding the tap lock, because
-                            // ReleaseTapLock below is never reached on this path.
+                            // ReleaseTapLock below is not reached on this path, so the lock is
+                            // released here.
+                            this.ReleaseTapLock();
                             return;
                         }
                         var contingency = item as ContingencyModel;

@@ -130,6 +130,9 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
 
         private async void ChooseRequestContingencyService()
         {
+            // While the service list is missing (offline, or not loaded yet), the tap does nothing.
+            if (PickerRequestContingencyService == null)
+                return;
             // Cleared first so that a cancelled pick leaves nothing selected, and
             // UpdateEditContingency then refuses to send.
             SelectPickerRequestContingencyService = null;

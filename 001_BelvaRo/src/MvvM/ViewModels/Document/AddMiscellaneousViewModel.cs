@@ -232,7 +232,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
                     Owner = SelectedOwner != null ? SelectedOwner.ID : 0,
                     pWoId = PWOID.ToString(),
                     sRDocName = DocumentName,
-                    sRDocCategoryId = selectedCategory.ID,
+                    sRDocCategoryId = selectedCategory != null ? selectedCategory.ID : 0,
                     sRDocScopeId = 2,
                     lastUpdateId = CurrentUser.UserId,
                     groupId = 58,
@@ -280,11 +280,11 @@ namespace BelvaRo.MvvM.ViewModels.Document
             IsBusy = true;
             // CountryId must hold integer text, or int.Parse throws.
             var AddHocInfoResult = await DocumentServiceManager.GetAdHocInfo(int.Parse(CurrentUser.CountryId));
+            // Keeps only rows whose category name, trimmed and lower-cased, equals "wo ad-hoc".
+            // The pickers are filled only when one remains, because the first row is indexed below.
+            AddHocInfoResult = AddHocInfoResult?.Where(w => w.SR_Doc_Category_Name.ToLower().Trim() == "wo ad-hoc").ToList();
             if (AddHocInfoResult != null && AddHocInfoResult.Count > 0)
             {
-                // Keeps only rows whose category name, trimmed and lower-cased, equals "wo
-                // ad-hoc". At least one row must remain, because the first row is indexed below.
-                AddHocInfoResult = AddHocInfoResult.Where(w => w.SR_Doc_Category_Name.ToLower().Trim() == "wo ad-hoc").ToList();
                 Types = new List<PickerDictionary>()
                 {
                     new PickerDictionary()

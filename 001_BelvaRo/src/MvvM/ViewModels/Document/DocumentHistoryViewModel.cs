@@ -114,15 +114,16 @@ namespace BelvaRo.MvvM.ViewModels.Document
         {
             IsBusy = true;
 
-            // The total is fetched only while it is zero, so a refresh keeps the total from the
-            // first successful fetch; offline it stays zero and is retried on the next load.
+            // The total is fetched only while it is zero; a refresh resets it, and offline it
+            // stays zero and is retried on the next load.
             if (DocumentHistoryCount == 0)
                 await GetDocumentHistoryCount();
 
-            // Every load deletes all cached history rows, not only this document's, so paging
-            // always restarts from an empty cache.
+            // Every load online deletes all cached history rows, not only this document's, so
+            // paging always restarts from an empty cache. Offline the cache is kept.
             var alreadyExistsOfflineDocumentHistory = _documentHistoryRepository.GetAll();
-            await DeleteAllDocumentHistory(alreadyExistsOfflineDocumentHistory);
+            if (CrossConnectivity.Current.IsConnected)
+                await DeleteAllDocumentHistory(alreadyExistsOfflineDocumentHistory);
             await BindHistoryList();
             IsBusy = false;
         }
@@ -203,8 +204,10 @@ namespace BelvaRo.MvvM.ViewModels.Document
                 return new Command(() =>
                 {
                     IsRefreshing = true;
-                    // Resets the paging offset so the reload starts from the first page.
+                    // Resets the paging offset and the total so the reload starts from the first
+                    // page of the current total.
                     DocumentHistoryRealcount = 0;
+                    DocumentHistoryCount = 0;
                     LoadData();
                     IsRefreshing = false;
                 });
@@ -334,7 +337,10 @@ namespace BelvaRo.MvvM.ViewModels.Document
                     if (this.AcquireTapLock())
                     {
                         if (item == null)
+                        {
+                            this.ReleaseTapLock();
                             return;
+                        }
 
                         item = null;
                         this.ReleaseTapLock();

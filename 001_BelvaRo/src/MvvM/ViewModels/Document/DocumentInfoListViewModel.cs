@@ -210,7 +210,8 @@ namespace BelvaRo.MvvM.ViewModels.Document
                 // The whole list is replaced, so a single change notification updates the binding.
                 this.DocumentInfo_List = await DocumentServiceManager.GetDocumentInfo(this.DocumentId, 58, 0, 20);
 
-                if (this.DocumentInfo_List.Count > 0)
+                // A failed request (already reported) gives null, shown as no data.
+                if (this.DocumentInfo_List != null && this.DocumentInfo_List.Count > 0)
                 {
                     this.IsNoData = false;
                 }
@@ -237,11 +238,11 @@ namespace BelvaRo.MvvM.ViewModels.Document
             MessagingCenter.Subscribe<string, string>(
                 "DocInfoList",
                 "RefreshDocumentVersion",
-                (sender, result) => Task.Run(async () => await this.GetDocumentInfoAsync()));
+                (sender, result) => Device.BeginInvokeOnMainThread(async () => await this.GetDocumentInfoAsync()));
             
-            // Starts the first load in the background so construction doesn't wait on the network;
-            // DocumentId must already be set above because the load reads it.
-            Task.Run(async () => await this.GetDocumentInfoAsync());
+            // Starts the first load on the main thread after construction, so it doesn't wait on
+            // the network; DocumentId must already be set above because the load reads it.
+            Device.BeginInvokeOnMainThread(async () => await this.GetDocumentInfoAsync());
         }
 
         #endregion

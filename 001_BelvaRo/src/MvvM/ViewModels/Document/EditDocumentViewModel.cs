@@ -113,8 +113,9 @@ namespace BelvaRo.MvvM.ViewModels.Document
                 //IF User is Online
                 IsBusy = true;
                 // The category list comes from the doc type id of the first ad hoc info entry for
-                // the user's country; an empty result throws here before IsBusy is cleared.
-                List<DocumentCategory> DocumentCategoryList = await DocumentServiceManager.GetDocumentCategory((await DocumentServiceManager.GetAdHocInfo(Int32.Parse(Authentication.CurrentUser.CountryId)))[0].SR_Doc_Type_Id.ToString());
+                // the user's country; with no entry there is no list.
+                var AdHocInfo = (await DocumentServiceManager.GetAdHocInfo(Int32.Parse(Authentication.CurrentUser.CountryId)))?.FirstOrDefault();
+                List<DocumentCategory> DocumentCategoryList = AdHocInfo == null ? null : await DocumentServiceManager.GetDocumentCategory(AdHocInfo.SR_Doc_Type_Id.ToString());
                 if (DocumentCategoryList != null)
                 {
                     if (DocumentCategoryList.Count > 0)
@@ -146,12 +147,18 @@ namespace BelvaRo.MvvM.ViewModels.Document
             if (DocumentCategoryPicker == null)
                 return;
             // Matches by category name, not id; when no name matches, the selection becomes null
-            // and EditDocumentEvent will fail on SR_Doc_Category_Id.
+            // and EditDocumentEvent reports that nothing was changed.
             DocumentCategoryPickerSelected= DocumentCategoryPicker.Where(s => s.SR_Doc_Category_Name == DocumentSelected.SR_Doc_Category_Name).FirstOrDefault();
         }
 
         async Task<Int32> EditDocumentEvent()
         {
+            // With no category selected there is nothing to save.
+            if (DocumentCategoryPickerSelected == null)
+            {
+                await (App.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.NoChanges, AppResources.OK));
+                return 0;
+            }
             if (CrossConnectivity.Current.IsConnected)
             {
                 IsBusy = true;

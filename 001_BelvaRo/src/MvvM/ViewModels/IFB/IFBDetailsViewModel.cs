@@ -16,14 +16,15 @@ namespace BelvaRo.MvvM.ViewModels.IFB
         public IFBDetailsViewModel(int transactionId)
         {
             TransactionId = transactionId;
-            // Loading runs in the background, so the constructor returns before the HTML is
-            // fetched; WebViewSource stays null until then.
-            Task.Run(async() =>
+            // Loading runs on the main thread after the constructor returns; WebViewSource stays
+            // null until the HTML is fetched.
+            Device.BeginInvokeOnMainThread(async() =>
             {
                 IsBusy = true;
                 var json = await BelvaRo.ServiceManager.IFBServiceManager.ViewDetails(transactionId.ToString());
-                // Only CRLF pairs are removed; lone LF or CR characters remain.
-                json = json.Replace("\r\n", "");
+                // Only CRLF pairs are removed; lone LF or CR characters remain. A failed request
+                // (already reported) gives no HTML.
+                json = json?.Replace("\r\n", "");
                 WebViewSource = new HtmlWebViewSource();
                 WebViewSource.Html = json;
                 // The setter raises no change notification, so bindings update only after this

@@ -91,13 +91,18 @@ namespace BelvaRo.MvvM.ViewModels.IFB
                     var accepted = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.IFB_AcceptAlert,AppResources.OK,AppResources.Cancel);
                     if(accepted)
                     {
-                        // The loading overlay is hidden only when Accept returns normally; an
-                        // exception leaves it showing.
+                        // The loading overlay is hidden whether Accept returns or throws.
                         App.ShowLoading();
-                        // GroupID is a string parsed here, so a non-numeric value throws before
-                        // the call; PWO_ID goes through Convert.ToInt32.
-                        await IFBServiceManager.Accept(selectedItem.IFB_Transactions_ID.ToString(),int.Parse(Authentication.CurrentUser.GroupID),Authentication.CurrentUser.UserId, Convert.ToInt32(selectedItem.PWO_ID),selectedItem.Project_Services_ID);
-                        App.HideLoading();
+                        try
+                        {
+                            // GroupID is a string parsed here, so a non-numeric value throws
+                            // before the call; PWO_ID goes through Convert.ToInt32.
+                            await IFBServiceManager.Accept(selectedItem.IFB_Transactions_ID.ToString(),int.Parse(Authentication.CurrentUser.GroupID),Authentication.CurrentUser.UserId, Convert.ToInt32(selectedItem.PWO_ID),selectedItem.Project_Services_ID);
+                        }
+                        finally
+                        {
+                            App.HideLoading();
+                        }
                         await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.IFB_AcceptMessage, AppResources.OK);
                     
                         // Accept and reject run from static commands with no view model instance,
@@ -126,8 +131,14 @@ namespace BelvaRo.MvvM.ViewModels.IFB
                         if(inputResult.Ok)
                         {
                             App.ShowLoading();
-                            await IFBServiceManager.Reject(selectedItem.IFB_Transactions_ID.ToString(),inputResult.Text,int.Parse(Authentication.CurrentUser.GroupID),Authentication.CurrentUser.UserId, Convert.ToInt32(selectedItem.PWO_ID),selectedItem.Project_Services_ID);                        
-                            App.HideLoading();
+                            try
+                            {
+                                await IFBServiceManager.Reject(selectedItem.IFB_Transactions_ID.ToString(),inputResult.Text,int.Parse(Authentication.CurrentUser.GroupID),Authentication.CurrentUser.UserId, Convert.ToInt32(selectedItem.PWO_ID),selectedItem.Project_Services_ID);
+                            }
+                            finally
+                            {
+                                App.HideLoading();
+                            }
                             await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.IFB_RejectMessage, AppResources.OK);
 
                             MessagingCenter.Send<string>("IFB_RefreshList", "IFB");
@@ -155,12 +166,14 @@ namespace BelvaRo.MvvM.ViewModels.IFB
             {
                 return new Command((item) => {
 
-                    // The tap lock stops a second tap from running while one is being handled;
-                    // returning on a null item skips ReleaseTapLock, so the lock stays held.
+                    // The tap lock stops a second tap from running while one is being handled.
                     if (this.AcquireTapLock())
                     {
                         if (item == null)
+                        {
+                            this.ReleaseTapLock();
                             return;
+                        }
 
                         item = null;
 
@@ -179,11 +192,11 @@ namespace BelvaRo.MvvM.ViewModels.IFB
 
             IsBusy = true;
             
-            // Fetches at most 1000 rows starting at 0; anything past that is not shown. The
-            // empty-list check below assumes the service returns a list, not null.
+            // Fetches at most 1000 rows starting at 0; anything past that is not shown. A failed
+            // request (already reported) gives null, shown as no data.
             IFBTransactionsList=await IFBServiceManager.GetIFBTransactionsList(PWOID, 0, 1000);
 
-            if (IFBTransactionsList.Count == 0)
+            if (IFBTransactionsList == null || IFBTransactionsList.Count == 0)
             {
                 IsNoData = true;
             }
@@ -197,9 +210,9 @@ namespace BelvaRo.MvvM.ViewModels.IFB
         public IFBViewModel(int pWOID)
         {
             PWOID = pWOID;
-            // The first load runs on a pool thread, so property changes from
-            // BindIFBTransactionsList are raised off the UI thread.
-            var task = Task.Run(async () =>
+            // The first load runs on the main thread, where BindIFBTransactionsList raises its
+            // property changes.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await BindIFBTransactionsList();
             });
@@ -207,7 +220,7 @@ namespace BelvaRo.MvvM.ViewModels.IFB
             // on every accept or reject message for as long as it stays reachable.
             MessagingCenter.Subscribe<string>("IFB_RefreshList", "IFB", (s) =>
             {
-                Task.Run(async () =>
+                Device.BeginInvokeOnMainThread(async () =>
                 {
                     await BindIFBTransactionsList();
                 });

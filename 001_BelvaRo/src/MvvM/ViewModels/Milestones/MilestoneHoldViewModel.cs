@@ -71,7 +71,11 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
                     // push is still being awaited.
                     if (this.AcquireTapLock())
                     {
-                        if (item == null) return;
+                        if (item == null)
+                        {
+                            this.ReleaseTapLock();
+                            return;
+                        }
 
                         var detailModel = item as MilestoneHoldModel;
                         item = null;

@@ -60,7 +60,11 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
 
                     if (this.AcquireTapLock())
                     {
-                        if (item == null) return;
+                        if (item == null)
+                        {
+                            this.ReleaseTapLock();
+                            return;
+                        }
 
                         var detailPWOEstimateModel = item as MilestoneModel ;
                         item = null;

@@ -32,7 +32,7 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
         private PickerDictionary _Milestone_Status;
         private PickerDictionary _Old_Milestone_Status;
         private List<string> allowedToHoldArr = new List<string>();
-        private bool _Set_MS_RFS_Visible;
+        private bool _Set_MS_RFS_Visible = true;
         private List<PickerDictionary> _AllMilestonesStatus;
         private string _SR_Milestone_Attribute_Name;
         private bool _Visible_Clear_Actual_Date;
@@ -98,8 +98,8 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
 
             get
             {
-                _Set_MS_RFS_Visible = CurrentMilestone.Is_RFS == 1 ? false : true;
-                return _Set_MS_RFS_Visible;
+                // Hidden once the milestone is RFS, or when set to false (a closed work order).
+                return _Set_MS_RFS_Visible && CurrentMilestone.Is_RFS != 1;
             }
         }
 
@@ -511,7 +511,7 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
         {
             IsBusy = true;
 
-            if (CurrentMilestone.Predecessor_ID != 0 && CurrentMilestone.SR_Milestone_Status_ID != (int)PickerDictionary.Milestone_Status.CancelledNA)
+            if (CurrentMilestone.Predecessor_ID != 0 && PredecessorMilestone != null && CurrentMilestone.SR_Milestone_Status_ID != (int)PickerDictionary.Milestone_Status.CancelledNA)
             {
                 if (PredecessorMilestone.Actual_Date == "")
                 {
@@ -778,8 +778,10 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
                     if (tempMilestonesCounter == 10)//guard against infinite looping
                         return false;
 
-                    if (list.Count != 0)
-                        return readPredecessorMilestones(list);
+                    // The dependents' own dependents are read before the next sibling; only the
+                    // guard stops the loop.
+                    if (list.Count != 0 && !readPredecessorMilestones(list))
+                        return false;
                 }
             }
             return true;

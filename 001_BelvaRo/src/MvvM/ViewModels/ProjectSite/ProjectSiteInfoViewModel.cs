@@ -65,7 +65,8 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
         }
         /// <summary>
         /// Each command takes the tap lock, and the page-opening method releases it once the push
-        /// completes. Further taps are ignored while a page is opening.
+        /// completes. Further taps are ignored while a page is opening, and until the site is
+        /// loaded.
         /// </summary>
         public Command ViewTasks_Command
         {
@@ -73,7 +74,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             {
                 return new Command(() =>
                 {
-                    if (this.AcquireTapLock())
+                    if (ProjectSiteInfo != null && this.AcquireTapLock())
                     {
                         OpenViewTasksPage();
                     }
@@ -86,7 +87,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             {
                 return new Command(() =>
                 {
-                    if (this.AcquireTapLock())
+                    if (ProjectSiteInfo != null && this.AcquireTapLock())
                     {
                         OpenViewWorkOrdersPage();
                     }
@@ -99,7 +100,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             {
                 return new Command(() =>
                 {
-                    if (this.AcquireTapLock())
+                    if (ProjectSiteInfo != null && this.AcquireTapLock())
                     {
                         OpenUpdateMS_E_BPage();
                     }

@@ -74,15 +74,16 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             //Get the number of Project Site Total
             if (ProjectSitesCount == 0)
             {
-                // The total is fetched only while it is 0, so a refresh keeps the earlier total
-                // unless it was 0 or the phone was offline.
+                // The total is fetched only while it is 0; a refresh resets it, so it is read
+                // again.
                 await GetProjectSitesCount();
             }
             List<ProjectSiteModel> alreadyExistsOfflineProjectSites = _projectSiteRepository.GetAll();
             // Emptying the cache keeps it in step with ProjectSiteRealcount, which counts cached
             // rows and is reset to 0 on refresh. Rows left from an earlier load would shift where
-            // the next page starts.
-            await DeleteAllProjectSites(alreadyExistsOfflineProjectSites);
+            // the next page starts. Offline the cache is kept, as no page can replace it.
+            if (CrossConnectivity.Current.IsConnected)
+                await DeleteAllProjectSites(alreadyExistsOfflineProjectSites);
 
             await populateInfo();
             await BindProjectSiteList();
@@ -396,6 +397,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 {
                     IsRefreshing = true;
                     ProjectSiteRealcount = 0;
+                    ProjectSitesCount = 0;
                     // Setting null still stores an empty string. If the text was not already
                     // empty, it also reruns the filter through FilterViewCommand.
                     FilterTextProjectSite = null;
@@ -597,6 +599,9 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 {
                     await Task.Run(() =>
                     {
+                        // The stored sites are the full list; the shown list holds only the last
+                        // results. The shown list is replaced on the main thread.
+                        var allProjectSites = _projectSiteRepository.GetAll().OrderByDescending(ps => ps.SR_Project_Site_ID).ToObservableCollection();
                         if (!string.IsNullOrEmpty(SearchText))
                         {
                             // Same first-match-wins rule as the filter, with a different field
@@ -604,39 +609,39 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                             // Filtering runs on a worker thread through Task.Run.
                             string searchQuery = SearchText.ToLower();
 
-                            var results = _projectSites.Where(p => p.SR_Project_Site_Ref.ToLower().Contains(searchQuery)).ToObservableCollection();
+                            var results = allProjectSites.Where(p => p.SR_Project_Site_Ref.ToLower().Contains(searchQuery)).ToObservableCollection();
 
                             if (results.Count == 0)
                             {
-                                results = _projectSites.Where(p => p.Project_Name.ToLower().Contains(searchQuery)).ToObservableCollection();
+                                results = allProjectSites.Where(p => p.Project_Name.ToLower().Contains(searchQuery)).ToObservableCollection();
                             }
 
                             if (results.Count == 0)
                             {
-                                results = _projectSites.Where(p => p.SR_Project_Site_Status_Name.ToLower().Contains(searchQuery)).ToObservableCollection();
+                                results = allProjectSites.Where(p => p.SR_Project_Site_Status_Name.ToLower().Contains(searchQuery)).ToObservableCollection();
                             }
 
                             if (results.Count == 0)
                             {
-                                results = _projectSites.Where(p => p.Site_Name != null && p.Site_Name.ToLower().Contains(searchQuery)).ToObservableCollection();
+                                results = allProjectSites.Where(p => p.Site_Name != null && p.Site_Name.ToLower().Contains(searchQuery)).ToObservableCollection();
                             }
 
                             if (results.Count == 0)
                             {
-                                results = _projectSites.Where(p => p.Site_Code != null && p.Site_Code.ToLower().Contains(searchQuery)).ToObservableCollection();
+                                results = allProjectSites.Where(p => p.Site_Code != null && p.Site_Code.ToLower().Contains(searchQuery)).ToObservableCollection();
                             }
 
                             if (results.Count == 0)
                             {
-                                results = _projectSites.Where(p => p.SPR_Customer_Name != null && p.SPR_Customer_Name.ToLower().Contains(searchQuery)).ToObservableCollection();
+                                results = allProjectSites.Where(p => p.SPR_Customer_Name != null && p.SPR_Customer_Name.ToLower().Contains(searchQuery)).ToObservableCollection();
                             }
                             // Bind results.
 
-                            ProjectSites = results;
+                            Device.BeginInvokeOnMainThread(() => ProjectSites = results);
                         }
                         else
                         {
-                            ProjectSites = _projectSites.ToObservableCollection();
+                            Device.BeginInvokeOnMainThread(() => ProjectSites = allProjectSites);
                         }
                     });                    
                 });
@@ -657,10 +662,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 {
                     // The tap lock stops a double tap from pushing the details page twice. It is
                     // released only after the push finishes.
-                    if (!this.AcquireTapLock()) return;
-
-                    if (item == null)
-                        return;
+                    if (item == null || !this.AcquireTapLock()) return;
 
                     ProjectSiteModel itemSelected = item as ProjectSiteModel;
                     item = null;
@@ -716,7 +718,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
 
                             if (filteredProjectSites.Count == 0)
                             {
-                                filteredProjectSites = offlineProjectSites.Where(p => p.Site_Name.ToLower().Contains(_FilterTextProjectSite.ToLower())).ToList();
+                                filteredProjectSites = offlineProjectSites.Where(p => p.Site_Name != null && p.Site_Name.ToLower().Contains(_FilterTextProjectSite.ToLower())).ToList();
                             }
 
                             if (filteredProjectSites != null && filteredProjectSites.Any())

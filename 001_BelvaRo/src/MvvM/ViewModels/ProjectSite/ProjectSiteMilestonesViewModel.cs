@@ -878,7 +878,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                     {
 
                         // The types come from ValidateChangeMilestoneStatus. "MS_B,MS_E" or
-                        // "MS_E,MS_F" means the hold was applied to both milestones in the list.
+                        // "MS_B,MS_F" means the hold was applied to both milestones in the list.
                         foreach (var type in types)
                         {
                             if (type == "MS_B")
@@ -897,13 +897,15 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                                 _CurrentMilestone = MS_G_Milestone;
 
                             _CurrentMilestone.Actual_Date_DT = null;
+                            // The accepted status becomes the baseline for later rollbacks.
+                            _CurrentMilestone._Old_Milestone_Status = _CurrentMilestone.Milestone_Status;
                             // The held status is copied to only one later milestone. MS_E gets it
                             // if MS_E is not on hold; otherwise MS_F gets it if MS_F is not on
                             // hold.
                             if (type == "MS_B" && MS_E_Milestone.SR_Milestone_Status_ID != 2)
-                                MS_E_Milestone.Milestone_Status = _CurrentMilestone.Milestone_Status;
+                                MS_E_Milestone.Milestone_Status = MS_E_Milestone._Old_Milestone_Status = _CurrentMilestone.Milestone_Status;
                             else if (type == "MS_B" && MS_F_Milestone.SR_Milestone_Status_ID != 2)
-                                MS_F_Milestone.Milestone_Status = _CurrentMilestone.Milestone_Status;
+                                MS_F_Milestone.Milestone_Status = MS_F_Milestone._Old_Milestone_Status = _CurrentMilestone.Milestone_Status;
                         }
                     }
                 }
@@ -1287,7 +1289,8 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             catch (Exception ex)
             {
                 IsBusy = false;
-
+                CurrentMilestone.Planned_Date_DT = CurrentMilestone._Old_Planned_Date_DT;
+                await Application.Current.MainPage.DisplayAlert(BelvaRo.Resx.AppResources.ATLASMessage, ex.Message, AppResources.OK);
                 return false;
             }
         }
@@ -1536,6 +1539,9 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             catch (Exception ex)
             {
                 IsBusy = false;
+                CurrentMilestone.Planned_Date_DT = CurrentMilestone._Old_Planned_Date_DT;
+                CurrentMilestone.Actual_Date_DT = CurrentMilestone._Old_Actual_Date_DT;
+                await Application.Current.MainPage.DisplayAlert(BelvaRo.Resx.AppResources.ATLASMessage, ex.Message, AppResources.OK);
                 return 0;
             }
         }
@@ -1686,6 +1692,8 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             catch (Exception ex)
             {
                 IsBusy = false;
+                CurrentMilestone.Forecast_Date_DT = CurrentMilestone._Old_Forecast_Date_DT;
+                await Application.Current.MainPage.DisplayAlert(BelvaRo.Resx.AppResources.ATLASMessage, ex.Message, AppResources.OK);
                 return 0;
             }
         }
@@ -1719,10 +1727,9 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 }
                 else if (type == "MS_B" && _MilestoneStatusF != 2)
                 {
-                    // In this branch, MS_B's own ID stays in _MilestoneID while the type list
-                    // names MS_E and MS_F. InitProjectSiteMilestone walks this list when the
-                    // reason is accepted.
-                    _MileStoneType = "MS_E,MS_F";
+                    // The type list names the two milestones whose IDs are in _MilestoneID.
+                    // InitProjectSiteMilestone walks this list when the reason is accepted.
+                    _MileStoneType = "MS_B,MS_F";
                     var _iD = MS_F_Milestone.SR_Project_Site_Task_Milestone_ID;
                     _MilestoneID = _MilestoneID + "," + _iD;
                 }
@@ -1770,6 +1777,8 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 else
                 {
                     IsBusy = false;
+                    // The saved status becomes the baseline for later rollbacks.
+                    CurrentMilestone._Old_Milestone_Status = CurrentMilestone.Milestone_Status;
                     await Application.Current.MainPage.DisplayAlert(BelvaRo.Resx.AppResources.ATLASMessage, _updateMilestoneStatusValue, AppResources.OK);
                     return 1;
                 }
@@ -1777,7 +1786,8 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             catch (Exception ex)
             {
                 IsBusy = false;
-
+                CurrentMilestone.Milestone_Status = CurrentMilestone._Old_Milestone_Status;
+                await Application.Current.MainPage.DisplayAlert(BelvaRo.Resx.AppResources.ATLASMessage, ex.Message, AppResources.OK);
                 return 0;
             }
         }

@@ -172,6 +172,10 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             {
                 return new Command(async (item) =>
                 {
+                    // While the customer list is still loading or could not be read, the tap does
+                    // nothing.
+                    if (this.PickerDataCustomer == null)
+                        return;
                     // The action sheet returns null when dismissed and the Cancel text when cancel
                     // is chosen. Both leave the current selection unchanged.
                     var action = await Application.Current.MainPage.DisplayActionSheet(AppResources.Picker_Select,
@@ -186,7 +190,10 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                         // the first one in the list is taken.
                         this.SelectPickerDataCustomer = this.PickerDataCustomer.Where(sp => sp.Customer_Name == action).FirstOrDefault();
                         this.Customer_Name = this.SelectPickerDataCustomer.Customer_Name;
-                        // Choosing a customer reloads that customer's project list.
+                        this.SelectPickerDataProject = null;
+                        this.Project_Name = AppResources.Picker_Select + " ...";
+                        // Choosing a customer clears the project chosen before and reloads that
+                        // customer's project list.
                         await BindProjectbyCustomer();
                     }
                 });

@@ -613,10 +613,8 @@ namespace BelvaRo.MvvM.ViewModels.ReasonCode
 
         private async void LoadReasonCodes2(ReasonCodeModel selectedItem)
         {
-            // Free text is turned on only when the first code's name contains "FreeText" and the
-            // flag was off before. If the flag was already on, the expression evaluates to false
-            // and turns it off.
-            Visible_FreeText = selectedItem.SR_Reason_Name.Contains("FreeText") && !Visible_FreeText ? true : false;
+            // Free text is on exactly when the first code's name contains "FreeText".
+            Visible_FreeText = selectedItem.SR_Reason_Name.Contains("FreeText");
             this.IsBusy = true;
             EnableReasonCode2 = true;
             // The codes for the second picker are fetched again for the same category, and the

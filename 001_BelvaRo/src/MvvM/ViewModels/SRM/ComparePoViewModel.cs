@@ -21,9 +21,9 @@ namespace BelvaRo.MvvM.ViewModels.SRM
         public ComparePoViewModel(int pWOID)
         {
             this.PWOID = pWOID;
-            // Task.Run starts the first load on a thread-pool thread. The constructor returns
-            // before data arrives, and the first property notifications come from that thread.
-            Task.Run(async () =>
+            // The first load starts on the main thread, where its property notifications are
+            // raised. The constructor returns before data arrives.
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await BindComparePoList();
             });
@@ -121,7 +121,8 @@ namespace BelvaRo.MvvM.ViewModels.SRM
             IsNoData = false;
             IsBusy = true;
             LstComparePo = await SRMServiceManager.GetComparePoInfo(PWOID);
-            if (LstComparePo.Count == 0)
+            // A failed request (already reported) gives null, shown as no data.
+            if (LstComparePo == null || LstComparePo.Count == 0)
             {
                 IsNoData = true;
             }

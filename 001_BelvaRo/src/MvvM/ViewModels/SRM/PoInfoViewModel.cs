@@ -86,6 +86,7 @@ namespace BelvaRo.MvvM.ViewModels.SRM
                     {
                         if (item == null)
                         {
+                            this.ReleaseTapLock();
                             return;
                         }
                         item = null;
@@ -101,7 +102,8 @@ namespace BelvaRo.MvvM.ViewModels.SRM
             IsNoData = false;
             IsBusy = true;
             LstPoInfo = await SRMServiceManager.GetPOInfo(PWOID);
-            if (LstPoInfo.Count == 0)
+            // A failed request (already reported) gives null, shown as no data.
+            if (LstPoInfo == null || LstPoInfo.Count == 0)
             {
                 IsNoData = true;
             }
@@ -111,9 +113,9 @@ namespace BelvaRo.MvvM.ViewModels.SRM
         public PoInfoViewModel(int pWOID)
         {
             PWOID = pWOID;
-            // The load starts without being awaited, so LstPoInfo stays null until the service
-            // call returns.
-            Task.Run(async () => await  BindPoInfoList());
+            // The load starts on the main thread without being awaited, so LstPoInfo stays null
+            // until the service call returns.
+            Device.BeginInvokeOnMainThread(async () => await BindPoInfoList());
         }
     }
 }

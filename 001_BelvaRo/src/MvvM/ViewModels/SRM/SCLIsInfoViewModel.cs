@@ -82,6 +82,7 @@ namespace BelvaRo.MvvM.ViewModels.SRM
                     {
                         if (item == null)
                         {
+                            this.ReleaseTapLock();
                             return;
                         }
                         item = null;
@@ -99,7 +100,8 @@ namespace BelvaRo.MvvM.ViewModels.SRM
             // The fixed arguments 0 and 10 are sent on every load, so a refresh repeats exactly
             // the same request.
             LstSCLIsInfo = await SRMServiceManager.GetSCLIsInfo(PWOID,0,10);
-            if (LstSCLIsInfo.Count == 0)
+            // A failed request (already reported) gives null, shown as no data.
+            if (LstSCLIsInfo == null || LstSCLIsInfo.Count == 0)
             {
                 IsNoData = true;
             }
@@ -109,9 +111,9 @@ namespace BelvaRo.MvvM.ViewModels.SRM
         public SCLIsInfoViewModel(int pWOID)
         {
             PWOID = pWOID;
-            // The fetch is started and not awaited. The constructor returns before the list is
-            // filled.
-            Task.Run(async () => await BindSCLIsInfoList());
+            // The fetch is started on the main thread and not awaited. The constructor returns
+            // before the list is filled.
+            Device.BeginInvokeOnMainThread(async () => await BindSCLIsInfoList());
         }
     }
 }

@@ -153,17 +153,17 @@ namespace BelvaRo.MvvM.ViewModels.SRM
         public SrmTabViewModel(int pWOID)
         {
             PWOID = pWOID;
-            // The load runs on a worker thread so the constructor returns before any data arrives;
-            // every list and selection stays null until BindSRMInfo finishes.
-            Task.Run(async () => { await BindSRMInfo(); });
+            // The load runs on the main thread after the constructor returns; every list and
+            // selection stays null until BindSRMInfo finishes.
+            Device.BeginInvokeOnMainThread(async () => { await BindSRMInfo(); });
         }
 
         async Task BindSRMInfo()
         {
-            IsBusy = true;
             // CurrentLoginBranch must hold an integer; int.Parse throws on null or non-numeric
-            // text, and the load stops with IsBusy still true.
+            // text, before the page is marked busy.
             var BranchId = int.Parse(Authentication.CurrentUser.CurrentLoginBranch);
+            IsBusy = true;
             SrmInfo = await SRMServiceManager.GetSRMInfo(PWOID);
             Requesters = await SRMServiceManager.GetRequesters(BranchId);
             Recipients = await SRMServiceManager.GetRecipients(BranchId);

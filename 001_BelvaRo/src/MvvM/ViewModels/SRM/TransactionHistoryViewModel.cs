@@ -82,6 +82,7 @@ namespace BelvaRo.MvvM.ViewModels.SRM
                     {
                         if (item == null)
                         {
+                            this.ReleaseTapLock();
                             return;
                         }
                         item = null;
@@ -98,7 +99,8 @@ namespace BelvaRo.MvvM.ViewModels.SRM
             IsNoData = false;
             IsBusy = true;
             LstTransactionHistory = await SRMServiceManager.GetSRMTransactionHistory(PWOID);
-            if (LstTransactionHistory.Count == 0)
+            // A failed request (already reported) gives null, shown as no data.
+            if (LstTransactionHistory == null || LstTransactionHistory.Count == 0)
             {
                 IsNoData = true;
             }
@@ -108,9 +110,9 @@ namespace BelvaRo.MvvM.ViewModels.SRM
         public TransactionHistoryViewModel(int pWOID)
         {
             PWOID = pWOID;
-            // The initial load runs without being awaited. LstTransactionHistory is null until the
-            // service call completes.
-            Task.Run(async () => await  BindSRMTransactionHistoryList());
+            // The initial load runs on the main thread without being awaited.
+            // LstTransactionHistory is null until the service call completes.
+            Device.BeginInvokeOnMainThread(async () => await BindSRMTransactionHistoryList());
         }
     }
 }

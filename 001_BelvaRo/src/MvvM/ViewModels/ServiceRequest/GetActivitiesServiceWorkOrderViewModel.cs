@@ -113,8 +113,8 @@ namespace BelvaRo.MvvM.ViewModels.ServiceRequest
                             // the work order reference.
                             await Navigation.PushAsync(new ItemsActivityServiceWorkOrder(tappedItem,WORef));
                             item = null;
-                            this.ReleaseTapLock();
                         }
+                        this.ReleaseTapLock();
                     }
                 });
             }

@@ -87,8 +87,8 @@ namespace BelvaRo.MvvM.ViewModels.ServiceRequest
                             // activities page.
                             await Navigation.PushAsync(new ActivitiesServiceWorkOrder(tappedItem, CurrentWorkOrder.WO_Ref));
                             item = null;
-                            this.ReleaseTapLock();
                         }
+                        this.ReleaseTapLock();
                     }
                 });
             }

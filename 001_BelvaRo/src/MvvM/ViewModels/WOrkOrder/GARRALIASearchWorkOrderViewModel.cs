@@ -264,9 +264,11 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
                         // wins.
                         SelectPickerDataCustomer = PickerDataCustomer.Where(sp => sp.Customer_Name == action).FirstOrDefault();
                         Customer_Name = SelectPickerDataCustomer.Customer_Name;
+                        SelectPickerDataProject = null;
+                        Project_Name = AppResources.Picker_Select + " ...";
 
-                        // Choosing a customer reloads the project list for that customer and sets
-                        // CheckIsEnable from the result.
+                        // Choosing a customer clears the project chosen before, reloads the project
+                        // list for that customer and sets CheckIsEnable from the result.
                         await BindProjectbyCustomer();
                     }
                 });

@@ -138,9 +138,8 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
                 PopulateResults(PriceRevisionResult);
 
                 this.IsBusy = false;
-                // The alert reads the bound properties after PopulateResults, so an empty result
-                // shows the totals from the earlier load, because the empty branch does not
-                // overwrite them.
+                // The alert reads the bound properties after PopulateResults, which takes the
+                // totals from every result, an empty one included.
                 await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.WorkOrderTotalPrices + " " + WorkOrderTotalPrices + " , " + AppResources.CatalogTotalPrices + " " + CatalogTotalPrices, AppResources.OK);
             }
             catch (Exception)
@@ -149,11 +148,13 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
             }
         }
 
-        private async void PopulateResults(GARRALIAPriceRevisionList PriceRevisionResult)
+        private void PopulateResults(GARRALIAPriceRevisionList PriceRevisionResult)
         {
             // Null and an empty list are treated alike and switch to the empty state;
             // PriceRevisionResult itself is dereferenced here, so a null result throws into the
-            // caller's catch.
+            // caller's catch. The totals are taken from every result.
+            WorkOrderTotalPrices = PriceRevisionResult.WorkOrderTotalPrices;
+            CatalogTotalPrices = PriceRevisionResult.CatalogTotalPrices;
             if (PriceRevisionResult.PriceRevisions == null || PriceRevisionResult.PriceRevisions.Count == 0)
             {
                 EmptyValues = true;
@@ -166,8 +167,6 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
                 EmptyValues = false;
                 MainPricesViewVisible = true;
 
-                WorkOrderTotalPrices = PriceRevisionResult.WorkOrderTotalPrices;
-                CatalogTotalPrices = PriceRevisionResult.CatalogTotalPrices;
                 PriceRevision = PriceRevisionResult.PriceRevisions;
             }
         }

@@ -87,11 +87,12 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
                 else
                     await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.NoInternetConnection, AppResources.OK);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Errors are swallowed with no alert and the page stays open. Only the busy flag
-                // is reset.
+                // The error is shown and the page stays open, so the edit can be saved again or
+                // cancelled.
                 this.IsBusy = false;
+                await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, ex.Message, AppResources.OK);
                 return;
             }
         }

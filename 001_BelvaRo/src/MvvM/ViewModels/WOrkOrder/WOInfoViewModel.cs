@@ -150,7 +150,8 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
         #endregion
         public async void OpenUpdateWOInfoPage()
         {
-            if (this.AcquireTapLock())
+            // Nothing opens until the info is loaded.
+            if (WOInfo != null && this.AcquireTapLock())
             {
                 // Passes the same instance, so the update page edits this screen's WOInfo
                 // directly.
@@ -160,7 +161,7 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
         }
         public async void OpenPriceRevisionPage()
         {
-            if (this.AcquireTapLock())
+            if (WOInfo != null && this.AcquireTapLock())
             {
                 await Navigation.PushAsync(new WorkOrderPriceRevisionPage(WOInfo.PWO_ID, WOInfo.WO_Ref, WOInfo.SR_Currency_Value));
                 this.ReleaseTapLock();

@@ -153,6 +153,7 @@ namespace BelvaRo.MvvM.ViewModels.WOrkOrder
                             {
                                 IsRefreshing = true;
                                 WoRealcount = 0;
+                                WOsCount = 0;
                                 // Clearing the text runs the filter command, which rebinds from
                                 // the store before LoadData starts.
                                 FilterTextWorkOrder = null;
@@ -177,6 +178,7 @@ namespace BelvaRo.MvvM.ViewModels.WOrkOrder
                         {
                             if (item == null)
                             {
+                                this.ReleaseTapLock();
                                 return;
                             }
 
@@ -258,16 +260,18 @@ namespace BelvaRo.MvvM.ViewModels.WOrkOrder
             SearchWOList();
 
             // The server total is fetched only while WOsCount is 0. A refresh resets WoRealcount
-            // but keeps WOsCount, so a non-zero total is not read again.
+            // and WOsCount, so the total is read again.
             if (WOsCount == 0)
             {
                 await GetCountWorkOrder();
             }
             
             List<WorkOrderModel> alreadyExistsOfflineWos = _WorkOrderRepository.GetAll();
-            // The rows read just above go to deleteAllDataAsync before the next page is fetched.
-            // InsertWOAssign's duplicate check later uses a fresh read of the store.
-            await DeleteWONotAssign(alreadyExistsOfflineWos);
+            // The rows read just above go to deleteAllDataAsync before the next page is fetched;
+            // offline they are kept, as no page can replace them. InsertWOAssign's duplicate
+            // check later uses a fresh read of the store.
+            if (CrossConnectivity.Current.IsConnected)
+                await DeleteWONotAssign(alreadyExistsOfflineWos);
             await populateInfo();
             await BindWOList();
 
@@ -408,7 +412,6 @@ namespace BelvaRo.MvvM.ViewModels.WOrkOrder
                 {
                     workOrder.Internal_Status_Color = Color.FromHex("#006400");
                 }
-                workOrder.Internal_Status_Color = Color.Red;
 			}
 
             alreadyExistsOfflineWos = _WorkOrderRepository.GetAll();
