@@ -1,3 +1,5 @@
+using System.Linq;
+using BelvaRo.DL.SQLite.Tables;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -56,6 +58,8 @@ namespace BelvaRo.Tests
             OpenWorkOrderTab("Contingencies");
             Tap("Night shift access");
             Tap("Button: Accept contingency");
+            Assert.Contains("Fill in every contingency field.", Tap("Button: Add a reason code"));
+            Run("answer OK");
             Pick("Picker (Responsibility)", 1);
             Assert.DoesNotContain("Button: Accept contingency", Tap("Button: Add a reason code"));
             Assert.Contains("The reason code is required.", Tap("Button: Submit"));
@@ -111,6 +115,17 @@ namespace BelvaRo.Tests
             Assert.Contains("Title: Accept contingency", Tap("Button: Accept contingency"));
             Assert.Contains("Label: Traffic control", Run("back"));
             Assert.Contains("Button: Select ...", Tap("Button: Edit contingency"));
+
+            // Offline the service list is not read, and its picker does nothing.
+            Run("back");
+            Run("offline");
+            Tap("Button: Edit contingency");
+            Run("answer OK");
+            Assert.DoesNotContain("Actions:", Tap("Button: Select"));
+            using (var database = Database())
+            {
+                Assert.Empty(database.Table<Logger>().ToList());
+            }
         }
 
         [Fact]
@@ -118,6 +133,8 @@ namespace BelvaRo.Tests
         {
             OpenFirst();
             Tap("Button: Accept contingency");
+            Assert.Contains("Fill in every contingency field.", Tap("Button: Accept contingency"));
+            Run("answer OK");
             Pick("Picker (Responsibility)", 0);
             Assert.Contains("Fill in every contingency field.", Tap("Button: Accept contingency"));
             Run("answer OK");

@@ -99,6 +99,14 @@ namespace BelvaRo.Tests
 
                 Assert.Contains("Alert: ATLAS: The version is locked.", refused);
                 Assert.Contains("Title: Info", Run("answer OK"));
+
+                // A list that cannot be read shows that there is nothing, and no longer loads.
+                EditData(d => d["answers"].AsObject().Remove("GARRALIADocuments/GetDocumentInfo"));
+                Run("back");
+                Run("back");
+                string failed = Choose("Row: DOC-1202", "Info");
+                Assert.Contains("Label: No documents.", failed);
+                Assert.DoesNotContain("Busy", failed);
             }
             finally
             {
@@ -151,6 +159,21 @@ namespace BelvaRo.Tests
 
             Assert.Contains("Done successfully.", Tap("Button: Save"));
             Assert.Contains("params=SR_Document_ID=1201&SR_Doc_Category_Id=402&SubcoAccess=True", Assert.Single(Requests("EditDocument")));
+
+            // With no ad hoc info there are no categories, and a save has nothing to send.
+            try
+            {
+                EditData(d => d["answers"]["GARRALIADocuments/GetAdHocInfo"] = new JsonArray());
+                Run("answer OK");
+                Run("back");
+                Choose("Row: DOC-1201", "Edit");
+                Assert.Contains("Nothing was changed.", Tap("Button: Save"));
+                Assert.Single(Requests("EditDocument"));
+            }
+            finally
+            {
+                ResetData();
+            }
         }
 
         [Fact]
@@ -177,6 +200,8 @@ namespace BelvaRo.Tests
         [Fact]
         public void AddMiscellaneousSendsTheAdHocDocumentAndANameInUseKeepsThePage()
         {
+            string lang = Environment.GetEnvironmentVariable("LANG");
+            Environment.SetEnvironmentVariable("LANG", "de_DE.UTF-8");
             try
             {
                 OpenWorkOrderDocuments();
@@ -188,6 +213,7 @@ namespace BelvaRo.Tests
 
                 Assert.Contains("The document was added.", Tap("Button: Add miscellaneous document"));
                 Assert.Contains("params=pWoId=5001&sRDocName=Cable+%26+duct+sheet&sRDocScopeId=2&sRDocCategoryId=401&Owner=3&", Assert.Single(Requests("AddNewAdHoc")));
+                Assert.Matches("&lastUpdateDate=\\d\\d/\\d\\d/\\d{4} \\d\\d:\\d\\d:\\d\\d&", Requests("AddNewAdHoc")[0]);
                 Assert.Contains("Title: Document", Run("answer OK"));
 
                 EditData(d => d["answers"]["GARRALIADocuments/AddNewAdHoc"] = "-1");
@@ -195,10 +221,23 @@ namespace BelvaRo.Tests
                 Type("Entry (Name)", "Cable test sheet");
                 Assert.Contains("already exists", Tap("Button: Add miscellaneous document"));
                 Assert.Contains("Entry (Name): [Cable test sheet]", Run("answer OK"));
+
+                // Ad hoc info without the WO ad-hoc category leaves the category empty.
+                EditData(d =>
+                {
+                    d["answers"]["GARRALIADocuments/GetAdHocInfo"][0]["SR_Doc_Category_Name"] = "Site survey";
+                    d["answers"]["GARRALIADocuments/AddNewAdHoc"] = "1306";
+                });
+                Run("back");
+                Tap("Button: Add miscellaneous document");
+                Type("Entry (Name)", "Cable log");
+                Assert.Contains("The document was added.", Tap("Button: Add miscellaneous document"));
+                Assert.Contains("sRDocCategoryId=0&", Requests("AddNewAdHoc").Last());
             }
             finally
             {
                 ResetData();
+                Environment.SetEnvironmentVariable("LANG", lang);
             }
         }
 
@@ -261,6 +300,12 @@ namespace BelvaRo.Tests
 
                 Assert.True(File.Exists(Saved("site-survey_WO_5001_A_1.pdf")));
                 Assert.True(File.Exists(Saved("site-survey.pdf")));
+
+                // A server file name without an extension keeps its name.
+                EditData(d => d["answers"]["GARRALIADocuments/DownloadDocument"]["file_name"] = "power-plan");
+                Choose("Row: DOC-1212", "Download");
+                Assert.Contains("Document downloaded:", Run("answer Yes"));
+                Assert.True(File.Exists(Saved("power-plan")));
             }
             finally
             {

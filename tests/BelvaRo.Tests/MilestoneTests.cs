@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -93,6 +94,55 @@ namespace BelvaRo.Tests
 
             Assert.Empty(Requests("UpdateActualDate"));
             Assert.Empty(Requests("ReadGARRALIAReasonCategory"));
+
+            // A predecessor that is not in the list does not stop the date.
+            try
+            {
+                EditData(d => Milestones(d)[1]["Predecessor_ID"] = 999);
+                Run("answer OK");
+                Run("back");
+                Run("back");
+                Tap("Row: Milestones");
+                Tap("Row: Tower built");
+                SetDate("Actual date", "2024-04-10");
+                Assert.Contains("Attribute: Completed on time", Tap("Button: Save actual date"));
+                Assert.Contains("woMilestoneId=802&actualDate=2024-04-10&", Assert.Single(Requests("UpdateActualDate")));
+            }
+            finally
+            {
+                ResetData();
+            }
+        }
+
+        static JsonArray Milestones(JsonObject data)
+        {
+            return data["answers"]["GARRALIAMilestones/ReadWOMilestones"]["Milestones"].AsArray();
+        }
+
+        [Fact]
+        public void PuttingAMilestoneOnHoldHoldsEveryMilestoneAfterIt()
+        {
+            try
+            {
+                EditData(d =>
+                {
+                    Milestones(d)[2]["SR_Milestone_Status_ID"] = 1;
+                    var fence = Milestones(d)[2].DeepClone();
+                    fence["SR_WO_Milestone_ID"] = 804;
+                    fence["Milestone_Name"] = "Fence built";
+                    fence["Predecessor_ID"] = 801;
+                    Milestones(d).Add(fence);
+                });
+                Open("Site acquired");
+                Assert.Contains("Label: Change status", Pick("Picker (Status)", 1));
+                PickReason("Customer", "Access denied");
+                Tap("Button: Submit");
+                Assert.Contains("woMilestoneIds=801,802,803,804&", Assert.Single(Requests("AddMilestoneReasonCode")));
+            }
+            finally
+            {
+                ResetData();
+            }
         }
 
         [Fact]
@@ -141,6 +191,20 @@ namespace BelvaRo.Tests
             Open("Tower built");
             Assert.Contains("Label: RFS: Yes", Tap("Button: Set ready for service"));
             Assert.Contains("woMilestoneId=802&Is_RFS=1&WOId=5001", Assert.Single(Requests("UpdateWOMilestoneRFS")));
+
+            try
+            {
+                EditData(d => Milestones(d)[2]["Is_Closed_WO"] = 1);
+                Run("answer OK");
+                Run("back");
+                Run("back");
+                Tap("Row: Milestones");
+                Assert.DoesNotContain("Set ready for service", Tap("Row: Power on"));
+            }
+            finally
+            {
+                ResetData();
+            }
         }
 
         [Fact]
@@ -168,6 +232,8 @@ namespace BelvaRo.Tests
             Assert.Contains("Alert: ATLAS: The reason code is required.", Tap("Button: Submit"));
             Run("answer OK");
             Assert.Contains("Editor (Free text)", PickReason("Customer", "Other FreeText"));
+            Tap("Button: Other FreeText");
+            Assert.Contains("Editor (Free text)", Run("answer Other FreeText"));
             Assert.Contains("Alert: ATLAS: The free text is required.", Tap("Button: Submit"));
             Run("answer OK");
 

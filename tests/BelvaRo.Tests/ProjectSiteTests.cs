@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.StandIn;
+using BelvaRo.DL.SQLite.Tables;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -76,6 +77,28 @@ namespace BelvaRo.Tests
             Assert.Contains("Row: PS-0103 | Riverside Depot", list);
             Assert.DoesNotContain("PS-0101", list);
             Assert.Single(Requests("GetAllProjectSites/ methodType=Get params=countryId=1&loginId=101&customerId=202&projectId=402"));
+
+            // Another customer clears the project chosen for the first one.
+            Run("back");
+            Tap("Button: Customer Two Fibre");
+            Assert.Contains("Button: Select ...", Run("answer Customer One Mobile"));
+            Tap("Button: Search");
+            Assert.Single(Requests("GetAllProjectSites/ methodType=Get params=countryId=1&loginId=101&customerId=201&projectId=0&"));
+        }
+
+        [Fact]
+        public void OfflineTheCustomerPickerWaitsForItsList()
+        {
+            SignIn();
+            Run("offline");
+            Run("menu");
+            Tap("Row: Project sites");
+            Run("answer OK");
+            Assert.DoesNotContain("Actions:", Tap("Button: Select"));
+            using (var database = Database())
+            {
+                Assert.Empty(database.Table<Logger>().ToList());
+            }
         }
 
         [Fact]
@@ -105,10 +128,24 @@ namespace BelvaRo.Tests
             string found = Type("Search (Search)", "airport");
             Assert.Contains("Row: PS-0104", found);
             Assert.DoesNotContain("PS-0101", found);
-            string refreshed = Tap("Refresh: pull to refresh");
-            Assert.DoesNotContain("PS-0104", refreshed);
-            Assert.Contains("Button: Load more project sites", refreshed);
-            Assert.Equal(2, Requests("startRowIndex=1&maximumRows=10").Length);
+            Assert.Contains("Row: PS-0102", Type("Search (Search)", "mill"));
+            Assert.Contains("Row: PS-0101", Type("Search (Search)", ""));
+            try
+            {
+                EditData(d => d["answers"]["GARRALIAProjectSite/GetAllProjectSites"][1]["Site_Name"] = null);
+                string refreshed = Tap("Refresh: pull to refresh");
+                Assert.DoesNotContain("PS-0104", refreshed);
+                Assert.Contains("Button: Load more project sites", refreshed);
+                Assert.Equal(2, Requests("startRowIndex=1&maximumRows=10").Length);
+
+                // A filter that matches nothing also passes a site with no name.
+                Run("offline");
+                Assert.DoesNotContain("Row:", Type("Entry (Filter)", "no such site"));
+            }
+            finally
+            {
+                ResetData();
+            }
         }
 
         [Fact]
@@ -129,6 +166,18 @@ namespace BelvaRo.Tests
 
             Assert.Contains("Row: WO-5001", Tap("Button: Work orders"));
             Assert.Contains("\"SR_Project_Site_ID\":102", Assert.Single(Requests("/GetAllWorkOrders methodType")));
+
+            // Offline the site's details are not read, and its buttons wait for them.
+            Run("back");
+            Run("back");
+            Run("offline");
+            Tap("Row: PS-0102");
+            Assert.Contains("Button: Tasks", Tap("Button: Tasks"));
+            Assert.Contains("Button: Work orders", Tap("Button: Work orders"));
+            using (var database = Database())
+            {
+                Assert.Empty(database.Table<Logger>().ToList());
+            }
         }
 
         [Fact]
@@ -172,6 +221,7 @@ namespace BelvaRo.Tests
             string cancelled = Tap("Button: Cancel");
             Assert.Contains("Label: 2025-03-10", cancelled);
             Assert.DoesNotContain("Label: 2025-03-13", cancelled);
+            Assert.DoesNotContain("Date: [2025-03-13]", cancelled);
             Assert.Empty(Updates());
 
             Assert.Contains("Label: Delay actual date", SaveDate("MS B", "Actual date", "2025-03-05"));
@@ -185,10 +235,38 @@ namespace BelvaRo.Tests
             Assert.Single(Requests("ProjectSiteTaskMilestoneIds=501,502&ReasonHistory=+Subcontractor+-+Crew+unavailable++%2C&CurrentReasonAction=ChangeStatus&currentValue=2&type=MS_B&UserId=101&SR_Reason_IDs=31&MilestoneStatusHold=MS_B,MS_E"));
             Assert.Empty(Requests("UpdateProjectSiteMilestone"));
 
+            // The accepted hold is the status that a later change starts from.
+            Run("pick " + At("Label: MS B", "Picker") + " 0");
+            Assert.Contains("Alert: ATLAS: Success", Run("tap " + At("Label: MS B", "Picker", "Button: Save")));
+            Run("answer OK");
+            Assert.Single(Requests("ProjectSiteTaskMilestoneId=501&StatusValue=1&UserId=101&MilestoneType=MS_B"));
+
             Assert.Contains("Row: Change planned date | Weather", Tap("Button: Hold reasons"));
             Run("back");
             Assert.Contains("Row: Delay actual date | Site access", Run("tap " + At("Label: MS E", "Button: Hold reasons")));
             Assert.Single(Requests("ReadProjectSiteMilestoneHoldReason/ methodType=Get params=ProjectSiteTaskMilestoneId=502"));
+        }
+
+        [Fact]
+        public void HoldingMsBWhileMsEIsOnHoldHoldsMsF()
+        {
+            try
+            {
+                OpenList();
+                EditData(data => ((JsonArray)data["answers"]["GARRALIAProjectSite/ReadProjectSiteMilestones"])[1]["SR_Milestone_Status_ID"] = 2);
+                Tap("Row: PS-0101");
+                Tap("Button: Milestones");
+                Run("pick " + At("Label: MS B", "Picker") + " 1");
+                Run("tap " + At("Label: MS B", "Picker", "Button: Save"));
+                SubmitReason("Subcontractor", "Crew unavailable");
+
+                Assert.Single(Requests("ProjectSiteTaskMilestoneIds=501,503&ReasonHistory=+Subcontractor+-+Crew+unavailable++%2C&CurrentReasonAction=ChangeStatus&currentValue=2&type=MS_B&UserId=101&SR_Reason_IDs=31&MilestoneStatusHold=MS_B,MS_F"));
+                Assert.True(At("Label: MS F", "Picker (Status): [On hold]") < At("Label: MS G"), "MS F is not on hold");
+            }
+            finally
+            {
+                ResetData();
+            }
         }
 
         [Fact]

@@ -46,6 +46,12 @@ namespace BelvaRo.Tests
             screen = Run("answer Fibre backbone east");
             Assert.Contains("Button: Fibre backbone east", screen);
             Assert.Contains("params=CustomerID=201&LoginId=101&CountryID=1", Assert.Single(Requests("SearchWOProject")));
+            Tap("Button: Customer One Mobile");
+            Assert.DoesNotContain("Fibre backbone east", Run("answer Customer Two Fibre"));
+            Tap("Button: Customer Two Fibre");
+            Run("answer Customer One Mobile");
+            Tap("Button: Select ...");
+            Run("answer Fibre backbone east");
             Pick("Picker (Category)", 1);
             Type("Entry (WO ref)", "WO-50");
 
@@ -154,6 +160,33 @@ namespace BelvaRo.Tests
 
             Tap("Refresh");
             Assert.Equal(2, Requests("ReadWorkOrderPriceRevision").Length);
+
+            // An aligned list that comes back empty reports its own totals, and an info that
+            // cannot be read leaves its buttons waiting for it.
+            try
+            {
+                EditData(d =>
+                {
+                    var aligned = Answer(d, "GARRALIAWorkorders/AlignWOPricesWithCataloguePrices");
+                    aligned["PriceRevisions"] = new JsonArray();
+                    aligned["WorkOrderTotalPrices"] = "0.00 EUR";
+                    aligned["CatalogTotalPrices"] = "0.00 EUR";
+                    d["answers"].AsObject().Remove("GARRALIAWorkorders/ReadWOInfo");
+                });
+                Assert.Contains("Work order total prices 0.00 EUR , Catalogue total prices 0.00 EUR", Tap("Button: Align prices"));
+
+                Run("answer OK");
+                Run("back");
+                Run("back");
+                Tap("Row: Work order info");
+                Assert.Contains("Title: Work order info", Tap("Button: Price revision"));
+                Assert.Contains("Title: Work order info", Tap("Button: Update"));
+                Assert.Single(Requests("AddMobileException"));
+            }
+            finally
+            {
+                ResetData();
+            }
         }
 
         [Fact]
@@ -204,6 +237,7 @@ namespace BelvaRo.Tests
             Assert.Contains("\"start\":1,\"end\":10", Requests("/GetAllWorkOrders").Last());
             Assert.Contains("Row: WO-5003", screen);
             Assert.DoesNotContain("WO-5004", screen);
+            Assert.DoesNotContain("Load more", screen);
 
             Run("offline");
             screen = Type("Entry (Filter work orders)", "mill");
@@ -213,6 +247,13 @@ namespace BelvaRo.Tests
             Assert.Contains("Row: WO-5001", screen);
             Assert.Contains("Row: WO-5003", screen);
             Assert.Equal(3, Requests("/GetAllWorkOrders").Length);
+
+            // Offline a refresh keeps the stored rows.
+            Assert.Contains("No internet connection", Tap("Refresh"));
+            Run("answer OK");
+            screen = Type("Entry (Filter work orders)", "wo-");
+            Assert.Contains("Row: WO-5001", screen);
+            Assert.Contains("Row: WO-5003", screen);
         }
     }
 }
