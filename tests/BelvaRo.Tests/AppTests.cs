@@ -50,9 +50,16 @@ namespace BelvaRo.Tests
         [Fact]
         public void AFailureReportedAsCrmIsLoggedOnlineOrKeptWhenTheServerRefusesIt()
         {
-            SignIn();
+            Start();
             try
             {
+                // Before sign-in too, where there is no user and so no token.
+                EditData(data => data["answers"]["GARRALIAVersions/GetCurrentVersion"] = "not a version");
+                Run("resume");
+                Assert.Contains("exceptionMessage=", Assert.Single(Requests("AddMobileException")));
+                ResetData();
+
+                SignIn();
                 EditData(data => data["answers"].AsObject().Remove("GARRALIAHelp/GetHelpPageInfo?NamePage=GARRALIASearchWorkOrder"));
                 EditData(data => data["answers"].AsObject().Remove("GARRALIAHelp/GetHelpPageInfo"));
                 Tap("Toolbar: Help");

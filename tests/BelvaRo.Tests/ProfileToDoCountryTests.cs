@@ -76,6 +76,10 @@ namespace BelvaRo.Tests
 
                 Assert.Contains("Title: To-do list", Tap("Row: Work orders with pending milestones | 0"));
                 Assert.Empty(Requests("GetAllWorkOrders"));
+
+                // Country properties that cannot be read add no task and leave the nine.
+                EditData(data => data["answers"].AsObject().Remove("GARRALIACountry/ReadCountryProperties"));
+                Assert.Equal(9, Rows(Tap("Refresh: pull to refresh")).Length);
             }
             finally
             {

@@ -87,6 +87,38 @@ namespace BelvaRo.Tests
         }
 
         [Fact]
+        public void WhatCannotBeReadShowsNothingAndNoLongerLoads()
+        {
+            OpenWorkOrder("WO-5001");
+            try
+            {
+                EditData(d =>
+                {
+                    foreach (string key in new[] { "SDTSRM/GetSRMInfo", "SDTSRM/GetSRMTransactionHistory", "SDTIFB/ViewDetails?Transactions_ID=501" })
+                    {
+                        d["answers"].AsObject().Remove(key);
+                    }
+                });
+                Assert.DoesNotContain("Busy", Tap("Row: SRM"));
+                string history = Tap("Button: Transaction history");
+                Assert.Contains("Label: Not available.", history);
+                Assert.DoesNotContain("Busy", history);
+                Run("back");
+                Run("back");
+
+                Tap("Row: IFB");
+                Assert.DoesNotContain("Busy", Tap("Button: Details"));
+                Run("back");
+                EditData(d => d["answers"].AsObject().Remove("SDTIFB/GetIFBTransactionsList"));
+                Assert.Contains("Label: Not available.", Tap("Refresh: pull to refresh"));
+            }
+            finally
+            {
+                ResetData();
+            }
+        }
+
+        [Fact]
         public void CancellingTheConfirmationOrTheRejectPromptSendsNothing()
         {
             OpenWorkOrderTab("IFB");

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Android.StandIn;
 using BelvaRo.DL.SQLite.Tables;
 using BelvaRo.Droid.DependencyService.Global;
@@ -29,6 +30,18 @@ namespace BelvaRo.Tests
 
             Assert.Contains("Title: Work orders", screen);
             Assert.DoesNotContain("Title: Sign in", screen);
+
+            // Settings of an older database (Version 0) take the stored user with them.
+            using (var database = Database())
+            {
+                database.Execute("update ProfileSetting set Version = 0");
+            }
+            Assert.Contains("Title: Sign in", Start(newDevice: false));
+            using (var database = Database())
+            {
+                Assert.Empty(database.Table<User>().ToList());
+                Assert.Empty(database.Table<ProfileSetting>().ToList());
+            }
         }
 
         [Fact]

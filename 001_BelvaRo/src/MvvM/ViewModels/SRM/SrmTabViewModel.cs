@@ -169,11 +169,12 @@ namespace BelvaRo.MvvM.ViewModels.SRM
             Recipients = await SRMServiceManager.GetRecipients(BranchId);
             Plants = await SRMServiceManager.GetPlants(BranchId);
             // Selection happens only after all three lists are assigned, so a picker that binds
-            // both items and selection already has its items when the selection is raised.
-            selectedPlant = Plants.Where(w => w.ID == SrmInfo.SR_Plants_ID).FirstOrDefault();
-            selectedRequester = Requesters.Where(w => w.ID == SrmInfo.RequesterID).FirstOrDefault();
-            selectedRecipient = Recipients.Where(w => w.ID == SrmInfo.RecipientID).FirstOrDefault();
-            // IsBusy is cleared only on success; an exception in any await above skips this line.
+            // both items and selection already has its items when the selection is raised. A
+            // failed request (already reported) gives null, which selects nothing.
+            selectedPlant = Plants?.Where(w => w.ID == SrmInfo?.SR_Plants_ID).FirstOrDefault();
+            selectedRequester = Requesters?.Where(w => w.ID == SrmInfo?.RequesterID).FirstOrDefault();
+            selectedRecipient = Recipients?.Where(w => w.ID == SrmInfo?.RecipientID).FirstOrDefault();
+            // An exception above (a branch that is not a number) skips this line.
             IsBusy = false;
         }
 
