@@ -79,7 +79,8 @@ namespace BelvaRo.Tests
 
                 // Country properties that cannot be read add no task and leave the nine.
                 EditData(data => data["answers"].AsObject().Remove("GARRALIACountry/ReadCountryProperties"));
-                Assert.Equal(9, Rows(Tap("Refresh: pull to refresh")).Length);
+                Run("menu");
+                Assert.Equal(9, Rows(Tap("Row: To-do list")).Length);
             }
             finally
             {
