@@ -39,10 +39,7 @@ namespace BelvaRo.Tests
             Environment.SetEnvironmentVariable("BELVARO_API_URL", "http://127.0.0.1:1/api/atlaspost/");
 
             Assert.Contains("Label: Not connected", Run("resume"));
-            using (var database = Database())
-            {
-                Assert.NotEmpty(database.Table<Logger>().ToList());
-            }
+            Assert.NotEmpty(KeptFailures());
             string screen = Tap("Toolbar: Help");
             Assert.Contains("Title: Connection error", screen);
         }
@@ -65,18 +62,12 @@ namespace BelvaRo.Tests
                 Tap("Toolbar: Help");
                 Assert.EndsWith("=> 404", Requests("callBackMethod=/GARRALIAHelp/GetHelpPageInfo").Single());
                 Assert.Contains("exceptionMessage=", Requests("AddMobileException").Single());
-                using (var database = Database())
-                {
-                    Assert.Empty(database.Table<Logger>().ToList());
-                }
+                Assert.Empty(KeptFailures());
 
                 EditData(data => data["answers"]["Exceptions/AddMobileException"] = "failure");
                 Run("back");
                 Tap("Toolbar: Help");
-                using (var database = Database())
-                {
-                    Assert.Single(database.Table<Logger>().ToList());
-                }
+                Assert.Single(KeptFailures());
             }
             finally
             {

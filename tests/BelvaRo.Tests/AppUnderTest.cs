@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.StandIn;
+using BelvaRo.DL.SQLite.Tables;
 using BelvaRo.WebApi;
 using Microsoft.AspNetCore.Builder;
 using SQLite;
@@ -29,6 +30,15 @@ namespace BelvaRo.Tests
         public static string DatabaseFile => Path.Combine(StandInDevice.FilesDir, "BelvaRo.db3");
 
         public static SQLiteConnection Database() => new SQLiteConnection(DatabaseFile);
+
+        /// <summary>The failures the app has kept offline in its Logger table.</summary>
+        public static Logger[] KeptFailures()
+        {
+            using (var database = Database())
+            {
+                return database.Table<Logger>().ToArray();
+            }
+        }
 
         /// <summary>The API address the app posts to.</summary>
         public static string ApiUrl { get; private set; }

@@ -1,5 +1,3 @@
-using System.Linq;
-using BelvaRo.DL.SQLite.Tables;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -122,10 +120,7 @@ namespace BelvaRo.Tests
             Tap("Button: Edit contingency");
             Run("answer OK");
             Assert.DoesNotContain("Actions:", Tap("Button: Select"));
-            using (var database = Database())
-            {
-                Assert.Empty(database.Table<Logger>().ToList());
-            }
+            Assert.Empty(KeptFailures());
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Android.StandIn;
-using BelvaRo.DL.SQLite.Tables;
 using Xunit;
 using static BelvaRo.Tests.AppUnderTest;
 
@@ -95,10 +94,7 @@ namespace BelvaRo.Tests
             Tap("Row: Project sites");
             Run("answer OK");
             Assert.DoesNotContain("Actions:", Tap("Button: Select"));
-            using (var database = Database())
-            {
-                Assert.Empty(database.Table<Logger>().ToList());
-            }
+            Assert.Empty(KeptFailures());
         }
 
         [Fact]
@@ -174,10 +170,7 @@ namespace BelvaRo.Tests
             Tap("Row: PS-0102");
             Assert.Contains("Button: Tasks", Tap("Button: Tasks"));
             Assert.Contains("Button: Work orders", Tap("Button: Work orders"));
-            using (var database = Database())
-            {
-                Assert.Empty(database.Table<Logger>().ToList());
-            }
+            Assert.Empty(KeptFailures());
         }
 
         [Fact]
