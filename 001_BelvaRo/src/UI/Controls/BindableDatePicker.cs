@@ -49,11 +49,7 @@ namespace BelvaRo.UI.Controls
         public DateTime?  NullableDate
         {
             get { return (DateTime?)GetValue(NullableDateProperty); }
-            set
-            {
-                SetValue(NullableDateProperty, value);
-                UpdateDate();
-            }
+            set { SetValue(NullableDateProperty, value); }
         }
 
         public Command DateChanged
