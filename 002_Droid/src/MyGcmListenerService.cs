@@ -6,6 +6,7 @@ using Android.Graphics;
 using Android.OS;
 using Android.Support.V4.App;
 using Android.Util;
+using BelvaRo.Droid.DependencyService.Notification;
 
 [Service(Exported = false), IntentFilter(new[] { "com.google.android.c2dm.intent.RECEIVE" })]
 public class MyGcmListenerService : GcmListenerService
@@ -36,7 +37,7 @@ public class MyGcmListenerService : GcmListenerService
 		var notificationBuilder = new NotificationCompat.Builder(this)
 											.SetAutoCancel(true)
 											.SetContentIntent(contentIntent)
-											.SetSmallIcon(2131099728)
+											.SetSmallIcon(Notification_Android.NotificationIcon)
 											.SetContentTitle("ATLAS")
 											.SetContentText(message)
 											.SetLights(Color.Blue, 600, 600)

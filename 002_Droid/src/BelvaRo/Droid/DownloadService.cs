@@ -38,12 +38,12 @@ namespace BelvaRo.Droid
                 {
                     string DownloadPath = string.Empty;
                     string filename_mob = string.Empty;
-                    string NotifyCat = string.Empty;
+                    string FileExtension = string.Empty;
 
                     if (Path.HasExtension(model.file_name))
                     {
                         filename_mob = Path.GetFileNameWithoutExtension(model.file_name);
-                        NotifyCat = Path.GetExtension(model.file_name);
+                        FileExtension = Path.GetExtension(model.file_name);
                     }
                     else
                     {
@@ -54,7 +54,7 @@ namespace BelvaRo.Droid
                         filename_mob += "_" + Info.PWO_Ref.Replace("#", "_").Replace("/", "_").Replace("\\", "_");
                     }
 
-                    DownloadPath = new DownloadDocument_Android().SaveFile(filename_mob + NotifyCat, model.document_stream).Result;
+                    DownloadPath = new DownloadDocument_Android().SaveFile(filename_mob + FileExtension, model.document_stream).Result;
                     if (DownloadPath != "failure")
                     {
                         _DocumentDwonloadTableRepository.insertData(new DocumentDwonloadTable
@@ -80,10 +80,9 @@ namespace BelvaRo.Droid
         }
         public string SaveFile(string filename, byte[] FileData)
         {
-            File file = new File("");
             File externalFilesDir = Environment.GetExternalStoragePublicDirectory(Environment.DirectoryDownloads);
             string NewpathToSave = externalFilesDir.ToString() + "/ATLAS-GARRALIA-DOCs";
-            string targetPdf = System.IO.Path.Combine(NewpathToSave, filename);
+            string targetPath = System.IO.Path.Combine(NewpathToSave, filename);
             try
             {
                 File filePath = new File(NewpathToSave);
@@ -93,23 +92,23 @@ namespace BelvaRo.Droid
                     success = filePath.Mkdir();
                 }
                 string baseDirFull = System.IO.Path.GetFullPath(NewpathToSave).TrimEnd('/') + "/";
-                bool insideBase = System.IO.Path.GetFullPath(targetPdf).StartsWith(baseDirFull, System.StringComparison.Ordinal);
+                bool insideBase = System.IO.Path.GetFullPath(targetPath).StartsWith(baseDirFull, System.StringComparison.Ordinal);
                 if (success && insideBase)
                 {
-                    System.IO.File.WriteAllBytes(targetPdf, FileData);
+                    System.IO.File.WriteAllBytes(targetPath, FileData);
                 }
                 else
                 {
-                    targetPdf = "failure";
+                    targetPath = "failure";
                 }
 
             }
             catch (System.Exception ex)
             {
                 System.Console.WriteLine(ex.ToString());
-                targetPdf = "failure";
+                targetPath = "failure";
             }
-            return targetPdf;
+            return targetPath;
         }
     }
 }

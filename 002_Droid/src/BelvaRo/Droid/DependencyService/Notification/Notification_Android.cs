@@ -23,8 +23,8 @@ namespace BelvaRo.Droid.DependencyService.Notification
         /// <summary>The sender the push token is asked for.</summary>
         private const string PushSenderId = "belvaro-push";
 
-        /// <summary>The notification icon, the same resource as MyGcmListenerService's.</summary>
-        private const int NotificationIcon = 2131099728;
+        /// <summary>The notification icon, which MyGcmListenerService's messages show too.</summary>
+        internal const int NotificationIcon = 2131099728;
 
         private static NotificationManager Manager
         {
