@@ -1,5 +1,5 @@
 using BelvaRo.MvvM.Models;
-using BelvaRo.MvvM.ViewModels.WOrkOrder;
+using BelvaRo.MvvM.ViewModels.WorkOrder;
 
 namespace BelvaRo.MvvM.Views
 {

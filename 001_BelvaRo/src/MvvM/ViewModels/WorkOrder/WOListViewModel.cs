@@ -14,7 +14,7 @@ using BelvaRo.OfflineManager;
 using BelvaRo.MvvM.Views;
 using BelvaRo.Extensions;
 
-namespace BelvaRo.MvvM.ViewModels.WOrkOrder
+namespace BelvaRo.MvvM.ViewModels.WorkOrder
 {
     /// <summary>
     /// Lists a technician's work orders: pages them from the server into the local store, colours
