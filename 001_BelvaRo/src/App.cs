@@ -114,7 +114,7 @@ namespace BelvaRo
 
             // The payload is ignored. Without a menu shell the error page replaces the whole app.
             // Otherwise it is pushed on the current detail stack and the menu is closed.
-            MessagingCenter.Subscribe<Object>(this, "ConnetionFailed", (IsLive) =>
+            MessagingCenter.Subscribe<Object>(this, "ConnetionFailed", (sender) =>
             {
                 if (Master == null)
                 {
@@ -141,24 +141,24 @@ namespace BelvaRo
         {
             if (CrossConnectivity.Current.IsConnected)
             {
-                CurrentVersionResult isUpdated = await GetCurrentAppVersionAsync(Device.OS.ToString());
+                CurrentVersionResult currentVersion = await GetCurrentAppVersionAsync(Device.OS.ToString());
 
-                if (isUpdated != null)
+                if (currentVersion != null)
                 {
-                    if (isUpdated.Version != AppConfiguration.AppVersion)
+                    if (currentVersion.Version != AppConfiguration.AppVersion)
                     {
-                        bool IsOnValidPage = false;
-                        NavigationPage CurrentPage = Current.MainPage as NavigationPage;
-                        if (CurrentPage != null)
+                        bool IsOnIncompatiblePage = false;
+                        NavigationPage MainNavigation = Current.MainPage as NavigationPage;
+                        if (MainNavigation != null)
                         {
                             // The type-name check keeps repeated calls, such as one on each
                             // resume, from replacing the incompatible page again.
-                            IsOnValidPage = CurrentPage.CurrentPage.GetType().Name == typeof(VersionIncompatiblePage).Name;
+                            IsOnIncompatiblePage = MainNavigation.CurrentPage.GetType().Name == typeof(VersionIncompatiblePage).Name;
                         }
 
-                        if (!IsOnValidPage)
+                        if (!IsOnIncompatiblePage)
                         {
-                            Current.MainPage = new NavigationPage(new VersionIncompatiblePage(isUpdated));
+                            Current.MainPage = new NavigationPage(new VersionIncompatiblePage(currentVersion));
                         }
 
                         return false;

@@ -32,8 +32,8 @@ namespace BelvaRo
             }
 
             string ResourceId = "BelvaRo.Resx.AppResources";
-            var temp = new ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
-            var translation = temp.GetString(Text, ci);
+            var resourceManager = new ResourceManager(ResourceId, typeof(TranslateExtension).GetTypeInfo().Assembly);
+            var translation = resourceManager.GetString(Text, ci);
 
             // A missing key displays the key itself, and a null Text returns an empty string, so a
             // label is never left null.
@@ -66,8 +66,8 @@ namespace BelvaRo
         public static string GetString(string key, string comment)
         {
             string ResourceId = "BelvaRo.Resx.AppResources";
-            var temp = new ResourceManager(ResourceId, typeof(Localize).GetTypeInfo().Assembly);
-            return temp.GetString(key, ci);
+            var resourceManager = new ResourceManager(ResourceId, typeof(Localize).GetTypeInfo().Assembly);
+            return resourceManager.GetString(key, ci);
         }
     }
 }

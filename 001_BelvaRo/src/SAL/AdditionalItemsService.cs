@@ -98,7 +98,7 @@ namespace BelvaRo.SAL
 
         public static async Task<List<AdditionalItemsType>> AdditionalItemType(string CountryID)
         {
-            RestClient<List<AdditionalItemsType>> _SearchAdditionalItemsService = new RestClient<List<AdditionalItemsType>>();
+            RestClient<List<AdditionalItemsType>> _AdditionalItemsService = new RestClient<List<AdditionalItemsType>>();
             PostDataObject _PostDataObject = new PostDataObject
             {
                 callBackMethod = "/GARRALIAAdditionalItems/AdditionalItemsType/",
@@ -106,12 +106,12 @@ namespace BelvaRo.SAL
                 @params = string.Format("CountryID={0}", CountryID)
             };
 
-            return await _SearchAdditionalItemsService.ReadDataPostAsync(_PostDataObject, CurrentUser.GetToken());
+            return await _AdditionalItemsService.ReadDataPostAsync(_PostDataObject, CurrentUser.GetToken());
         }
 
         public static async Task<List<QuantityWBSEAdditionalItems>> QuantityWBSEAdditionalItems(string PWOID)
         {
-            RestClient<List<QuantityWBSEAdditionalItems>> _SearchAdditionalItemsService = new RestClient<List<QuantityWBSEAdditionalItems>>();
+            RestClient<List<QuantityWBSEAdditionalItems>> _AdditionalItemsService = new RestClient<List<QuantityWBSEAdditionalItems>>();
             PostDataObject _PostDataObject = new PostDataObject
             {
                 callBackMethod = "/GARRALIAAdditionalItems/GetQuantityWBSEAdditionalItems/",
@@ -119,7 +119,7 @@ namespace BelvaRo.SAL
                 @params = string.Format("PWOID={0}", PWOID)
             };
 
-            return await _SearchAdditionalItemsService.ReadDataPostAsync(_PostDataObject, CurrentUser.GetToken());
+            return await _AdditionalItemsService.ReadDataPostAsync(_PostDataObject, CurrentUser.GetToken());
         }
 
         /// <summary>

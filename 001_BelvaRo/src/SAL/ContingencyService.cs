@@ -88,7 +88,7 @@ namespace BelvaRo.SAL
 
         public static async Task<List<ContingencyResponsibility>> ReadGARRALIAContingencyResponsibility()
         {
-            RestClient<List<ContingencyResponsibility>> _ReasonService = new RestClient<List<ContingencyResponsibility>>();
+            RestClient<List<ContingencyResponsibility>> _ContingencyService = new RestClient<List<ContingencyResponsibility>>();
             // An empty parameter string is sent, so the request carries no filters.
             PostDataObject _PostDataObject = new PostDataObject
             {
@@ -96,7 +96,7 @@ namespace BelvaRo.SAL
                 methodType = "GET",
                 @params = ""
             };
-            return await _ReasonService.ReadDataPostAsync(_PostDataObject, CurrentUser.GetToken());
+            return await _ContingencyService.ReadDataPostAsync(_PostDataObject, CurrentUser.GetToken());
         }
 
         /// <summary>

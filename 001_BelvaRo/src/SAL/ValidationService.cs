@@ -13,14 +13,14 @@ namespace BelvaRo.SAL
         public static async Task<bool> IsAPIAlive()
         {
             var client = new RestClient<bool>();
-            var uri = new PostDataObject
+            var postData = new PostDataObject
             {
                 callBackMethod = "/Validations/IsAlive/",
                 methodType = "Get"
             };
             // Uses a fixed token rather than CurrentUser.GetToken(), so it works before login.
             string token = "ATLAS YOUR-API-TOKEN";
-            return await client.ReadIsServerValid(uri, token, true);
+            return await client.ReadIsServerValid(postData, token, true);
         }
     }
 }

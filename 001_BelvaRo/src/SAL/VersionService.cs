@@ -41,13 +41,13 @@ namespace BelvaRo.SAL
             request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             // A literal "null" token header is sent, so the check works without a login.
             request.Headers.Add("token", "null");
-            var uri = new PostDataObject
+            var postData = new PostDataObject
             {
                 callBackMethod = "/GARRALIAVersions/GetCurrentVersion/",
                 methodType = "Get",
                 @params = "operatingSystem=" + OS
             };
-            var json = JsonConvert.SerializeObject(uri);
+            var json = JsonConvert.SerializeObject(postData);
             request.Content = new StringContent(json, Encoding.UTF8, "application/json");
             try
             {

@@ -8,13 +8,12 @@ namespace BelvaRo.ServiceManager
     public class IFBServiceManager
     {
         /// <summary>
-        /// The parameter order differs from the service call: this takes maximumRows before
-        /// startRowIndex, and the service receives startRowIndex first. The order is swapped on
-        /// purpose here, so keep both in step if either signature changes.
+        /// The parameter order differs from the service call: this takes startRowIndex before
+        /// maximumRows, and the service takes maximumRows first.
         /// </summary>
-        public static async Task<List<iFormBuilderResult>> GetIFBTransactionsList(int WOID, int maximumRows, int startRowIndex)
+        public static async Task<List<iFormBuilderResult>> GetIFBTransactionsList(int WOID, int startRowIndex, int maximumRows)
         {
-            return await IFBService.GetIFBTransactionsList(WOID, startRowIndex, maximumRows);
+            return await IFBService.GetIFBTransactionsList(WOID, maximumRows, startRowIndex);
         }
 
         /// <summary>

@@ -17,17 +17,17 @@ namespace BelvaRo.DL.SQLite.Connection
     public class AtlasOfflineDB
     {
         private static SQLiteConnection database;
-        private static AtlasOfflineDB _object;
+        private static AtlasOfflineDB _instance;
         /// <summary>
         /// Lazily creates the single instance; this check is not guarded by a lock.
         /// </summary>
         public static AtlasOfflineDB getInstance()
         {
-            if (_object == null)
+            if (_instance == null)
             {
-                _object = new AtlasOfflineDB();
+                _instance = new AtlasOfflineDB();
             }
-            return _object;
+            return _instance;
         }
         private AtlasOfflineDB()
         {

@@ -148,7 +148,7 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
                     // still awaited, so the lock is released only after the await finishes.
                     if (this.AcquireTapLock())
                     {
-                        await AddAdditionalItemsSelectWBSE();
+                        await InsertAdditionalItemQuantity();
                         this.ReleaseTapLock();
                     }
 
@@ -180,7 +180,7 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
             await Navigation.PopAsync();
         }
 
-        private async Task<int> AddAdditionalItemsSelectWBSE()
+        private async Task<int> InsertAdditionalItemQuantity()
         {
             // Connectivity is checked first, so an offline device gets a message and no validation
             // or request runs.

@@ -179,7 +179,7 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
         /// Clears the cache; a caller that inserts new rows next awaits it, so that rows still
         /// being deleted are not taken for rows already cached.
         /// </summary>
-        private async Task SearchAdditionalItemsViewModelExtracted()
+        private async Task ClearCachedAdditionalItems()
         {
             var OfflineAdditionalItems = _AdditionalItemsRepository.GetAll();
 
@@ -202,7 +202,7 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
                     Count = 0;
                     AllCount = 0;
                     FirstView = false;
-                    await SearchAdditionalItemsViewModelExtracted();
+                    await ClearCachedAdditionalItems();
                 }
 
                 // The total is queried only on a new search or a refresh. Load more calls arrive
@@ -358,7 +358,7 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
             this.WOCurrent = CurrentWO;
             this.FirstView = false;
             this.RefreshCount = true;
-            SearchAdditionalItemsViewModelExtracted();
+            ClearCachedAdditionalItems();
             GetSearchAdditionalItems();
             SetPickerDataType();
         }
@@ -382,20 +382,20 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
                                 return;
                             }
 
-                            SearchAdditionalItems ItemSelectionCheck = (SearchAdditionalItems)(item);
+                            SearchAdditionalItems SelectedItem = (SearchAdditionalItems)(item);
 
 
                             // For these three status IDs, items whose type name contains
                             // "free_text" in any letter case are refused. Service_LSY_Type_Name
                             // must not be null here, or ToLower throws.
                             if ((WOCurrent.PWO_Status_ID == 14 || WOCurrent.PWO_Status_ID == 25 || WOCurrent.PWO_Status_ID == 11)
-                                && ItemSelectionCheck.Service_LSY_Type_Name.ToLower().Contains("free_text"))
+                                && SelectedItem.Service_LSY_Type_Name.ToLower().Contains("free_text"))
                             {
                                 await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.FreeTextitemcannotbeadded, AppResources.OK);
                             }
                             else
                             {
-                                await Navigation.PushAsync(new AddAdditionalItems(ItemSelectionCheck, WOCurrent.PWO_ID));
+                                await Navigation.PushAsync(new AddAdditionalItems(SelectedItem, WOCurrent.PWO_ID));
                             }
 
                             item = null;
@@ -443,7 +443,7 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
                         // restarts at 0. The cache is also cleared so earlier results are not
                         // merged in.
                         FirstView = false;
-                        await SearchAdditionalItemsViewModelExtracted();
+                        await ClearCachedAdditionalItems();
                         GetSearchAdditionalItems();
                     }
                     );

@@ -170,11 +170,11 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
             {
                 return new Command(() =>
                 {
-                    // No release here, because NeedReasonCode_ClickedExtracted releases the lock
+                    // No release here, because OpenReasonCodePage releases the lock
                     // after its push completes.
                     if (this.AcquireTapLock())
                     {
-                        NeedReasonCode_ClickedExtracted();
+                        OpenReasonCodePage();
                     }
 
 
@@ -220,7 +220,7 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
         }
 
         // Methods.
-        async void NeedReasonCode_ClickedExtracted()
+        async void OpenReasonCodePage()
         {
 
             // Carries the current selection, the responsibility text and the comment over to the

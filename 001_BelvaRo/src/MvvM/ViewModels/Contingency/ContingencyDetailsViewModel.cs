@@ -174,14 +174,14 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
             // Any status ID other than "1", including null, hides the actions.
             VisibleActionContingency = (Contingency.WO_Contingency_STATUS_ID == "1" ? true : false);
             // The payload is "status,serviceName,serviceId", built by EditContingencyViewModel.
-            // For example, "true,Generator,12" gives Status true, ContingencyOne "Generator" and
-            // ContingencyService "12". The service name must not contain a comma, or the fields
+            // For example, "true,Generator,12" gives Status true, ServiceName "Generator" and
+            // ServiceId "12". The service name must not contain a comma, or the fields
             // shift.
             MessagingCenter.Subscribe<string, String>(this, "RefreshContingencyEdit", (sender, Services) => {
-                string[] Dummy = Services.Split(',');
-                var Status = Convert.ToBoolean(Dummy[0]); 
-                var ContingencyOne = ((String)Dummy[1]).ToString();
-                var ContingencyService = ((String)Dummy[2]).ToString();
+                string[] Fields = Services.Split(',');
+                var Status = Convert.ToBoolean(Fields[0]); 
+                var ServiceName = ((String)Fields[1]).ToString();
+                var ServiceId = ((String)Fields[2]).ToString();
                
                 if(Status)
                 {
@@ -192,13 +192,13 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
                     {
                         Failure_DATE = ContingencyDetails.Failure_DATE,
                         SR_WO_Contingency_SERVICE_ID = ContingencyDetails.SR_WO_Contingency_SERVICE_ID,
-                        Contingency_SERVICE_ID = ContingencyService,
+                        Contingency_SERVICE_ID = ServiceId,
                         Master_Missions_ID = ContingencyDetails.Master_Missions_ID,
                         WO_Contingency_STATUS_NAME = ContingencyDetails.WO_Contingency_STATUS_NAME,
                         SR_Failure_TYPES_NAME = ContingencyDetails.SR_Failure_TYPES_NAME,
                         PROJECT_SERVICES_REF = ContingencyDetails.PROJECT_SERVICES_REF,
                         SERVICE_NAME = ContingencyDetails.SERVICE_NAME,
-                        Contingency_SERVICE = ContingencyOne,
+                        Contingency_SERVICE = ServiceName,
                         QTY = ContingencyDetails.QTY,
                         SUBCO_COMMENT = ContingencyDetails.SUBCO_COMMENT,
                         Receipt_DATE = ContingencyDetails.Receipt_DATE,

@@ -256,13 +256,13 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
             {
                 IsBusy = true;
                 // A result of 1 means success. Every other value shows the error alert.
-                int rootObj = await ContingencyServiceManger.SendContingencyService(CurrentWorkOrder.PWO_ID, CurrentWorkOrder.WO_Ref, Authentication.CurrentUser.CountryId, Authentication.CurrentUser.UserId.ToString(), "0");
+                int result = await ContingencyServiceManger.SendContingencyService(CurrentWorkOrder.PWO_ID, CurrentWorkOrder.WO_Ref, Authentication.CurrentUser.CountryId, Authentication.CurrentUser.UserId.ToString(), "0");
 
                 // IsBusy is cleared before the alert is awaited, so the busy indicator does not
                 // stay over the dialog.
                 IsBusy = false;
 
-                if (rootObj == 1)
+                if (result == 1)
                 {
                     await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.Contingency_SendToSubco, AppResources.OK);
                 }

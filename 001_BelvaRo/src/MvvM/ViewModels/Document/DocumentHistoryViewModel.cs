@@ -261,9 +261,9 @@ namespace BelvaRo.MvvM.ViewModels.Document
         /// <summary>
         /// Delete all offline document history
         /// </summary>
-        private async Task<int> DeleteAllDocumentHistory(List<SR_Document_History_Entity> alreadyExistsOfflineProjectSites)
+        private async Task<int> DeleteAllDocumentHistory(List<SR_Document_History_Entity> alreadyExistsOfflineDocumentHistory)
         {
-            return await _documentHistoryRepository.deleteAllDataAsync(alreadyExistsOfflineProjectSites);
+            return await _documentHistoryRepository.deleteAllDataAsync(alreadyExistsOfflineDocumentHistory);
         }
 
         /// <summary>

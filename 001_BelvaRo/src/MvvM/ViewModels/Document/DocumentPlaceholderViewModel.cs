@@ -146,7 +146,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
                                 // or the choice silently does nothing. Two resources with equal
                                 // text would make this initializer throw ArgumentException for a
                                 // duplicate key.
-                                var MethodsEnum = new Dictionary<string, Action>{
+                                var ActionsByOption = new Dictionary<string, Action>{
                                     { AppResources.OpenLink, () => { OpenLinkAsync(DocumentSelected.Document_Path, DocumentSelected.SR_Document_Version_ID); }},
                                     { AppResources.SendDocumentToSubco, () => { SendToSubcoAsync(DocumentSelected); }},
                                     { AppResources.Info , () =>{ NavigateToInfoAsync(DocumentSelected.SR_Document_Id);}},
@@ -160,7 +160,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
                                 Action methodToInvoke;
                                 // The Cancel text is not a key, so cancelling falls through here
                                 // with no action.
-                                if (MethodsEnum.TryGetValue(Operation, out methodToInvoke))
+                                if (ActionsByOption.TryGetValue(Operation, out methodToInvoke))
                                 {
                                     methodToInvoke();
                                 }
@@ -370,12 +370,12 @@ namespace BelvaRo.MvvM.ViewModels.Document
         async Task<bool> SendToSubcoAsync(SendDocumentToSubcoDTO docDTO)
         {
             this.IsBusy = true;
-            var messageToUser = await DocumentServiceManager.SendToSubco(docDTO);
+            var sendResult = await DocumentServiceManager.SendToSubco(docDTO);
             this.IsBusy = false;
             // The service reply is read as an integer: above zero reports the document as sent,
             // zero or below as not sent. A non-numeric reply makes int.Parse throw
             // FormatException.
-            if (int.Parse(messageToUser.ToString()) > 0)
+            if (int.Parse(sendResult.ToString()) > 0)
             {
                 await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, AppResources.DocumentSent, AppResources.OK);
             }

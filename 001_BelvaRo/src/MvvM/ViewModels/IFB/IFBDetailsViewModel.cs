@@ -21,12 +21,12 @@ namespace BelvaRo.MvvM.ViewModels.IFB
             Device.BeginInvokeOnMainThread(async() =>
             {
                 IsBusy = true;
-                var json = await BelvaRo.ServiceManager.IFBServiceManager.ViewDetails(transactionId.ToString());
+                var html = await BelvaRo.ServiceManager.IFBServiceManager.ViewDetails(transactionId.ToString());
                 // Only CRLF pairs are removed; lone LF or CR characters remain. A failed request
                 // (already reported) gives no HTML.
-                json = json?.Replace("\r\n", "");
+                html = html?.Replace("\r\n", "");
                 WebViewSource = new HtmlWebViewSource();
-                WebViewSource.Html = json;
+                WebViewSource.Html = html;
                 // The setter raises no change notification, so bindings update only after this
                 // call.
                 RaisePropertyChanged(() => WebViewSource);

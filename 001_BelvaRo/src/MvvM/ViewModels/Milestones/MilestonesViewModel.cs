@@ -66,9 +66,9 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
                             return;
                         }
 
-                        var detailPWOEstimateModel = item as MilestoneModel ;
+                        var detailModel = item as MilestoneModel ;
                         item = null;
-                        await Navigation.PushAsync(new ViewMilestonePage(detailPWOEstimateModel , Milestones.ToList(), Project_Services_Count));
+                        await Navigation.PushAsync(new ViewMilestonePage(detailModel , Milestones.ToList(), Project_Services_Count));
 
                         this.ReleaseTapLock();
                     }

@@ -475,10 +475,10 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
             }
             else
             {
-                string IsSuccessSaved = await MilestonesServiceManager.UpdatePlannedDate(CurrentMilestone.SR_WO_Milestone_ID, StrPlannedDate);
+                string response = await MilestonesServiceManager.UpdatePlannedDate(CurrentMilestone.SR_WO_Milestone_ID, StrPlannedDate);
                 IsBusy = false;
 
-                if (IsSuccessSaved != "Success")
+                if (response != "Success")
                     Planned_Date_DT = _Old_Planned_Date;
                 else
                 {
@@ -501,7 +501,7 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
 
                     SR_Milestone_Attribute_Name = CurrentMilestone.SR_Milestone_Attribute_Name;
                     IsBusy = false;
-                    await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, IsSuccessSaved, AppResources.OK);
+                    await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, response, AppResources.OK);
                     MessagingCenter.Send<string, bool>("ViewMilestone", "RefreshMilestones", true);
                 }
             }
@@ -536,10 +536,10 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
             }
             else
             {
-                string IsSuccessSaved = await MilestonesServiceManager.UpdateActualDate(CurrentMilestone.SR_WO_Milestone_ID, StrActualDate);
+                string response = await MilestonesServiceManager.UpdateActualDate(CurrentMilestone.SR_WO_Milestone_ID, StrActualDate);
                 IsBusy = false;
 
-                if (IsSuccessSaved != "Success")
+                if (response != "Success")
                     Actual_Date_DT = _Old_Actual_Date;
                 else
                 {
@@ -569,7 +569,7 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
 
                     SR_Milestone_Attribute_Name = CurrentMilestone.SR_Milestone_Attribute_Name;
                     IsBusy = false;
-                    await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, IsSuccessSaved, AppResources.OK);
+                    await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, response, AppResources.OK);
                     MessagingCenter.Send<string, bool>("ViewMilestone", "RefreshMilestones", true);
                 }
             }
@@ -578,7 +578,7 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
         private async void ChangeStatus()
         {
             IsBusy = true;
-            string IsSuccessSaved;
+            string response;
             int StatusID = Milestone_Status.ID;
             string MilestonesList = "";
 
@@ -616,14 +616,14 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
             }
             else
             {
-                IsSuccessSaved = await MilestonesServiceManager.UpdateWOMilestoneStatus(MilestonesList, Milestone_Status.ID.ToString());
+                response = await MilestonesServiceManager.UpdateWOMilestoneStatus(MilestonesList, Milestone_Status.ID.ToString());
 
-                if (IsSuccessSaved != "Success")
+                if (response != "Success")
                     Milestone_Status = _Old_Milestone_Status;
                 else
                 {
                     IsBusy = false;
-                    await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, IsSuccessSaved, AppResources.OK);
+                    await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, response, AppResources.OK);
                     MessagingCenter.Send<string, bool>("ViewMilestone", "RefreshMilestones", true);
                 }
             }
@@ -680,10 +680,10 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
 
             IsBusy = true;
 
-            string IsSuccessSaved = await MilestonesServiceManager.Accept_RejectMilestone(CurrentMilestone.SR_WO_Milestone_ID, action, rejectionComment);
+            string response = await MilestonesServiceManager.Accept_RejectMilestone(CurrentMilestone.SR_WO_Milestone_ID, action, rejectionComment);
             IsBusy = false;
 
-            if (IsSuccessSaved == "Success")
+            if (response == "Success")
             {
                 Visible_Accept_SubcoChanges = false;
                 Visible_Reject_SubcoChanges = false;
@@ -694,7 +694,7 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
                 }
                 IsBusy = false;
 
-                await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, IsSuccessSaved, AppResources.OK);
+                await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, response, AppResources.OK);
                 MessagingCenter.Send<string, bool>("ViewMilestone", "RefreshMilestones", true);
             }
         }
@@ -702,15 +702,15 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
         private async void UpdateWOMilestoneRFS()
         {
             IsBusy = true;
-            string IsSuccessSaved = await MilestonesServiceManager.UpdateWOMilestoneRFS(CurrentMilestone.SR_WO_Milestone_ID, "1", CurrentMilestone.PWO_ID.Value);
+            string response = await MilestonesServiceManager.UpdateWOMilestoneRFS(CurrentMilestone.SR_WO_Milestone_ID, "1", CurrentMilestone.PWO_ID.Value);
             IsBusy = false;
-            if (IsSuccessSaved == "Success")
+            if (response == "Success")
             {
                 CurrentMilestone.Is_RFS = 1;
                 CurrentMilestone.Is_Milestone_RFS = AppResources.Yes;
                 Set_MS_RFS_Visible = false;
 
-                await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, IsSuccessSaved, AppResources.OK);
+                await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage, response, AppResources.OK);
                 MessagingCenter.Send<string, bool>("ViewMilestone", "RefreshMilestones", true);
             }
         }

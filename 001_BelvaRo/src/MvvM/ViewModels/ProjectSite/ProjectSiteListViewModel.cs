@@ -111,7 +111,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             if (CrossConnectivity.Current.IsConnected)
             {
                 string lastProjectSiteCount;
-                int LastProjectSiteCounttest = 0;
+                int projectSiteCount = 0;
 
                 lastProjectSiteCount = await ProjectSiteServiceManager.ReadProjectSiteListCount(ProjectSiteSearch.Customer_ID,
                 ProjectSiteSearch.Project_ID,
@@ -120,9 +120,9 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 ProjectSiteSearch.Project_Site_Status_ID);
 
                 // A reply that is not a number leaves the count at 0, which marks the list empty.
-                int.TryParse(lastProjectSiteCount, out LastProjectSiteCounttest);
+                int.TryParse(lastProjectSiteCount, out projectSiteCount);
 
-                ProjectSitesCount = LastProjectSiteCounttest;
+                ProjectSitesCount = projectSiteCount;
 
                 if (ProjectSitesCount == 0)
                 {

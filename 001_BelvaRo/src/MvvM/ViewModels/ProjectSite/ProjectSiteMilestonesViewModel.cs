@@ -1084,7 +1084,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             // Formatted in the server date format with the invariant culture, so the value does
             // not depend on device locale. A cleared date becomes an empty string.
             string _selectedPlannedDate = CurrentMilestone.Planned_Date_DT == null ? "" : CurrentMilestone.Planned_Date_DT.Value.ToString(BelvaRo.Configuration.AppConfiguration.ServerDateFormat, System.Globalization.CultureInfo.InvariantCulture);
-            bool _OependingCodes = CurrentMilestone.Is_Rescheduled;
+            bool _IsRescheduled = CurrentMilestone.Is_Rescheduled;
             string _Initial_Planned_date = CurrentMilestone.Initial_Planned_date;
 
             if (type == "MS_E")
@@ -1201,7 +1201,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             // reason code. The save then happens on the reason page, so this method returns false
             // without saving. Is_Rescheduled and Initial_Planned_date are read before the checks,
             // from the milestone as loaded.
-            if (_OependingCodes || _Initial_Planned_date != "")
+            if (_IsRescheduled || _Initial_Planned_date != "")
             {
                 await Navigation.PushAsync(new AddReasonCodePage(
                     AppResources.ReasonType_ChangePlannedDate,
@@ -1308,7 +1308,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             // reason page for a delay or a missing planned date.
             int _IsMandatory = Current_ProjectSiteStatic.Is_Mandatory_Milestone;
             string selectedActualDate = CurrentMilestone.Actual_Date_DT == null ? "" : CurrentMilestone.Actual_Date_DT.Value.ToString(BelvaRo.Configuration.AppConfiguration.ServerDateFormat, System.Globalization.CultureInfo.InvariantCulture);
-            bool _OependingCodes = CurrentMilestone.Is_Rescheduled;
+            bool _IsRescheduled = CurrentMilestone.Is_Rescheduled;
             string _Initial_Planned_date = CurrentMilestone.Initial_Planned_date;
 
             // MS E
@@ -1374,10 +1374,10 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             }
             else if (type == "MS_F")
             {
-                var _Act_MilestoneMSE = MS_E_Milestone.Planned_Date_DT;
+                var _Planned_MilestoneMSE = MS_E_Milestone.Planned_Date_DT;
                 // MS_F's actual date always needs MS_E to have both a planned and an actual date,
                 // whether or not the site is mandatory.
-                if (_Act_MilestoneMSE == null)
+                if (_Planned_MilestoneMSE == null)
                 {
                     MS_F_Milestone.Actual_Date_DT = MS_F_Milestone._Old_Actual_Date_DT;
                     await Application.Current.MainPage.DisplayAlert(BelvaRo.Resx.AppResources.ATLASMessage, AppResources.MS_E_PlannedDate_Required, AppResources.OK);
@@ -1399,18 +1399,18 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
             }
             else if (type == "MS_G")
             {
-                var _MilestoneMSG = MS_F_Milestone.Actual_Date_DT;
+                var _Act_MilestoneMSF = MS_F_Milestone.Actual_Date_DT;
                 // Same predecessor rule for MS_G as for planned dates: MS_F when both flags are 1,
                 // otherwise MS_E.
                 if (CurrentMilestone.IsMandatoryMSb == 1 && CurrentMilestone.projectIsMandatory == 1)
                 {
-                    if (_MilestoneMSG == null && selectedActualDate != "")
+                    if (_Act_MilestoneMSF == null && selectedActualDate != "")
                     {
                         MS_G_Milestone.Actual_Date_DT = MS_G_Milestone._Old_Actual_Date_DT;
                         await Application.Current.MainPage.DisplayAlert(BelvaRo.Resx.AppResources.ATLASMessage, AppResources.MS_F_ActualDate_Required, AppResources.OK);
                         return;
                     }
-                    if (CurrentMilestone.Actual_Date_DT != null && CurrentMilestone.Actual_Date_DT < _MilestoneMSG)
+                    if (CurrentMilestone.Actual_Date_DT != null && CurrentMilestone.Actual_Date_DT < _Act_MilestoneMSF)
                     {
                         MS_G_Milestone.Actual_Date_DT = MS_G_Milestone._Old_Actual_Date_DT;
                         await Application.Current.MainPage.DisplayAlert(BelvaRo.Resx.AppResources.ATLASMessage, AppResources.MSG_ActualDate_Greater_Than_MS_F, AppResources.OK);
@@ -1443,7 +1443,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 {
                     // Rescheduled milestones, or those with an initial planned date, hand both
                     // dates to the reason page as ChangeMSActualPlannedDate.
-                    if (_OependingCodes || _Initial_Planned_date != "")
+                    if (_IsRescheduled || _Initial_Planned_date != "")
                     {
                         await Navigation.PushAsync(new AddReasonCodePage(
                             AppResources.ReasonType_ChangePlannedDate,
