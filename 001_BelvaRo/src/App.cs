@@ -220,8 +220,7 @@ namespace BelvaRo
             }
             else
             {
-                int? ProfielSettingVersion = _ProfileSetting.Version;
-                if (ProfielSettingVersion == 0) //Old DB
+                if (_ProfileSetting.Version == 0) //Old DB
                 {
                     CurrentUserRepository CurrentUserRep = new CurrentUserRepository();
                     User user = CurrentUserRep.GetFirstOrDefault();

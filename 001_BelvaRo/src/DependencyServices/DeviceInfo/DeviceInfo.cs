@@ -23,8 +23,7 @@ namespace BelvaRo.DependencyServices.DeviceInfo
             {
                 // ConvertToShortDateTime returns null for a null or empty date, which is given back
                 // as it is.
-                DateTime? DateTime = ConvertToShortDateTime(Date);
-                return DateTime?.ToString(AppConfiguration.DeviceDateFormat) ?? Date;
+                return ConvertToShortDateTime(Date)?.ToString(AppConfiguration.DeviceDateFormat) ?? Date;
 
             }
             catch (Exception ex)

@@ -212,8 +212,7 @@ namespace BelvaRo.MvvM.ViewModels.AdditionalItems
                     Count = 0;
                     EmptyValues = false;
                     // With no type selected, an empty string is sent as the type filter.
-                    var CountAdditonalItems = await AdditionalItemsServiceManger.GetCountSearchAdditionalItems(Authentication.CurrentUser.CountryId, WOCurrent.PWO_ID.ToString(), Item_Code, SelectPickerDataType == null ? "" : SelectPickerDataType.Service_LSY_Type_ID.ToString());
-                    AllCount = CountAdditonalItems;
+                    AllCount = await AdditionalItemsServiceManger.GetCountSearchAdditionalItems(Authentication.CurrentUser.CountryId, WOCurrent.PWO_ID.ToString(), Item_Code, SelectPickerDataType == null ? "" : SelectPickerDataType.Service_LSY_Type_ID.ToString());
                 }
 
                 List<SearchAdditionalItems> SearchAdditionalItemsModel = await AdditionalItemsServiceManger.GetSearchAdditionalItems(Authentication.CurrentUser.CountryId, WOCurrent.PWO_ID.ToString(), Item_Code, SelectPickerDataType == null ? "" : SelectPickerDataType.Service_LSY_Type_ID.ToString(), Count.ToString(), (Count + 10).ToString());

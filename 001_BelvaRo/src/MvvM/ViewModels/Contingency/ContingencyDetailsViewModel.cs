@@ -180,8 +180,8 @@ namespace BelvaRo.MvvM.ViewModels.Contingency
             MessagingCenter.Subscribe<string, String>(this, "RefreshContingencyEdit", (sender, Services) => {
                 string[] Fields = Services.Split(',');
                 var Status = Convert.ToBoolean(Fields[0]); 
-                var ServiceName = ((String)Fields[1]).ToString();
-                var ServiceId = ((String)Fields[2]).ToString();
+                var ServiceName = Fields[1];
+                var ServiceId = Fields[2];
                
                 if(Status)
                 {

@@ -98,7 +98,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
                             if (id > 0)
                             {
 
-                                await ((Page)App.Master).DisplayAlert(AppResources.ATLASMessage, AppResources.DocumentDeletedSuccessfully, AppResources.OK);
+                                await App.Master.DisplayAlert(AppResources.ATLASMessage, AppResources.DocumentDeletedSuccessfully, AppResources.OK);
                                 // The version list listens for this message to reload, so it is
                                 // sent before popping back to it.
                                 MessagingCenter.Send("DocInfo", "RefreshDocumentVersion", "Success");
@@ -106,7 +106,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
                             }
                             else
                             {
-                                await ((Page)App.Master).DisplayAlert(AppResources.ATLASMessage, resut, AppResources.OK);
+                                await App.Master.DisplayAlert(AppResources.ATLASMessage, resut, AppResources.OK);
                             }
 
 

@@ -295,7 +295,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
             {
                 if (CrossConnectivity.Current.IsConnected)
                 {
-                    var Sucs = await DocumentServiceManager.DownloadDocument(SR_Document_Version_ID);
+                    await DocumentServiceManager.DownloadDocument(SR_Document_Version_ID);
                 }
                 Device.OpenUri(new Uri(Path));
             }
@@ -317,10 +317,9 @@ namespace BelvaRo.MvvM.ViewModels.Document
                 else
                 {
 
-                    DocumentDwonloadTable document = new DocumentDwonloadTable();
                      // A stored copy must match version, document id, version id and name; a match
                      // with a file path is opened locally instead of being downloaded again.
-                     document = new DocumentDwonloadTableRepository()
+                    DocumentDwonloadTable document = new DocumentDwonloadTableRepository()
                         .searchFor(st => st.version == version && st.SR_Document_Id == SR_Document_Id && st.SR_Document_Version_ID == SR_Document_Version_ID && st.Document_Name == Document_Name).FirstOrDefault();
                     if (document != null && document.FilePath != null)
                     {

@@ -145,9 +145,9 @@ namespace BelvaRo.MvvM.ViewModels.Document
         async void ReadDocumentType()
         {
             IsBusy = true;
-            var woDoc = await WorkOrderCount(PwoId, MasterMissionId, null, Doc_Scope_Id: 3, group_Id: 58, is_Applicable: 1);
-            var SitDoc = await SiteDocCount(null, MasterMissionId, SiteId, Doc_Scope_Id: 2, group_Id: 58, is_Applicable: 1);
-            var ProjDoc = await ProjectDocCount(null, MasterMissionId, null, Doc_Scope_Id: 1, group_Id: 58, is_Applicable: 1);
+            await WorkOrderCount(PwoId, MasterMissionId, null, Doc_Scope_Id: 3, group_Id: 58, is_Applicable: 1);
+            await SiteDocCount(null, MasterMissionId, SiteId, Doc_Scope_Id: 2, group_Id: 58, is_Applicable: 1);
+            await ProjectDocCount(null, MasterMissionId, null, Doc_Scope_Id: 1, group_Id: 58, is_Applicable: 1);
             IsBusy = false;
         }
 

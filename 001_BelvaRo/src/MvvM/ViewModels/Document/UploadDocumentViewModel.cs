@@ -146,8 +146,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
             get
             {
                 int val = 0;
-                bool res = Int32.TryParse(DocumentEdition, out val);
-                return res;
+                return Int32.TryParse(DocumentEdition, out val);
             }
         }
     }

@@ -363,9 +363,7 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 IsBusy = true;
                 if (CrossConnectivity.Current.IsConnected)
                 {
-                    var _Project = await WorkOrderServiceManager.SearchWOProject(SelectPickerDataCustomer.Customer_ID.ToString(), Authentication.CurrentUser.UserId.ToString());
-
-                    PickerDataProject = _Project;
+                    PickerDataProject = await WorkOrderServiceManager.SearchWOProject(SelectPickerDataCustomer.Customer_ID.ToString(), Authentication.CurrentUser.UserId.ToString());
 
                     // CheckIsEnable is true only when the chosen customer has at least one
                     // project.

@@ -516,12 +516,7 @@ namespace BelvaRo.MvvM.ViewModels.ReasonCode
                 }
                 else
                 {
-                    bool visibleFreeText = false;
-                    if (this.Visible_FreeText)
-                    {
-                        visibleFreeText = true;
-                    }
-                    if (visibleFreeText && string.IsNullOrEmpty(this.FreeTextReason))
+                    if (this.Visible_FreeText && string.IsNullOrEmpty(this.FreeTextReason))
                     {
                         await Application.Current.MainPage.DisplayAlert(AppResources.ATLASMessage,
                             AppResources.FreeText_Required, AppResources.OK);

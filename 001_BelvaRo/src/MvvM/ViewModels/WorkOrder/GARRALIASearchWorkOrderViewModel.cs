@@ -478,8 +478,7 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
                 if (CrossConnectivity.Current.IsConnected)
                 {
                     // Both the customer ID and the user ID are passed to the service as strings.
-                    List<Project> wo_project = await WorkOrderServiceManager.SearchWOProject(SelectPickerDataCustomer.Customer_ID.ToString(), Authentication.CurrentUser.UserId.ToString());
-                    PickerDataProject = wo_project;
+                    PickerDataProject = await WorkOrderServiceManager.SearchWOProject(SelectPickerDataCustomer.Customer_ID.ToString(), Authentication.CurrentUser.UserId.ToString());
                     // Any non-empty result enables the project picker state. An empty list
                     // disables it.
                     if (PickerDataProject.Count > 0)

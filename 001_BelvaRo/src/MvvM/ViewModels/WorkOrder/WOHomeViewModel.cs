@@ -206,9 +206,9 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
         {
             get
             {
-                return new Command(new Action<object>((item) => {
+                return new Command((item) => {
                     NavigateToSelectedTab(item);
-                }));
+                });
             }
         }
         #endregion

@@ -133,18 +133,18 @@ namespace BelvaRo.MvvM.ViewModels.WorkOrder
         {
             get
             {
-                return new Command(new Action<object>((item) => {
+                return new Command((item) => {
                     OpenUpdateWOInfoPage();
-                }));
+                });
             }
         }
         public Command PriceRevision_Command
         {
             get
             {
-                return new Command(new Action<object>((item) => {
+                return new Command((item) => {
                     OpenPriceRevisionPage();
-                }));
+                });
             }
         }
         #endregion
