@@ -16,7 +16,7 @@ namespace BelvaRo.SAL
     public class MilestonesService
     {
         /// <summary>
-        /// The group is fixed at 58 and the "other group" flag at 0. Returns the Milestones list
+        /// The group is the user's fixed GroupID and the "other group" flag 0. Returns the Milestones list
         /// from the response wrapper.
         /// </summary>
         public static async Task<List<MilestoneModel>> ReadWorkOrderMilestones(int PWO_Id)
@@ -27,7 +27,7 @@ namespace BelvaRo.SAL
             {
                 callBackMethod = "/GARRALIAMilestones/ReadWOMilestones/",
                 methodType = "Get",
-                @params = "woId=" + PWO_Id + "&Is_Other_Group=" + "0" + "&Group_Id=" + "58" + "&loginId=" + CurrentUser.UserId
+                @params = "woId=" + PWO_Id + "&Is_Other_Group=" + "0" + "&Group_Id=" + CurrentUser.GroupID + "&loginId=" + CurrentUser.UserId
             };
 
             WorkOrderMilestoneModel data = await restClient.ReadDataPostAsync(postData, CurrentUser.GetToken());

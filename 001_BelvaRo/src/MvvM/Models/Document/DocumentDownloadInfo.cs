@@ -1,4 +1,5 @@
 using System;
+using BelvaRo.Enums;
 
 namespace BelvaRo.MvvM.Models.Document
 {
@@ -201,15 +202,15 @@ namespace BelvaRo.MvvM.Models.Document
         {
             get
             {
-                if (_SR_Document_Approval_Status_Id == 1)
+                if (_SR_Document_Approval_Status_Id == (int)Document_status.Created)
                     _Doc_Status_Color = "#708090";
-                else if (_SR_Document_Approval_Status_Id == 2)
+                else if (_SR_Document_Approval_Status_Id == (int)Document_status.Submitted)
                     _Doc_Status_Color = "#6058D0";
-                else if (_SR_Document_Approval_Status_Id == 3)
+                else if (_SR_Document_Approval_Status_Id == (int)Document_status.Approved)
                     _Doc_Status_Color = "#40B070";
-                else if (_SR_Document_Approval_Status_Id == 4)
+                else if (_SR_Document_Approval_Status_Id == (int)Document_status.Rejected)
                     _Doc_Status_Color = "#9000D0";
-                else if (_SR_Document_Approval_Status_Id == 5)
+                else if (_SR_Document_Approval_Status_Id == (int)Document_status.Released)
                     _Doc_Status_Color = "#FF1090";
                 else
                     _Doc_Status_Color = "#208820";
@@ -258,30 +259,30 @@ namespace BelvaRo.MvvM.Models.Document
         {
             get
             {
-                if (_SR_Document_Approval_Status_Id == 1)
+                if (_SR_Document_Approval_Status_Id == (int)Document_status.Created)
                 {
                     _SR_Document_Approval_Status_Name = "Created";
                     // Writes the shared color field as a side effect, but Doc_Status_Color
                     // recomputes its own value, so this does not change what it returns.
                     _Doc_Status_Color = "#708090";
                 }
-                else if (_SR_Document_Approval_Status_Id == 2)
+                else if (_SR_Document_Approval_Status_Id == (int)Document_status.Submitted)
                 {
                     _SR_Document_Approval_Status_Name = "Submitted";
                     _Doc_Status_Color = "#708090";
                 }
-                else if (_SR_Document_Approval_Status_Id == 3)
+                else if (_SR_Document_Approval_Status_Id == (int)Document_status.Approved)
                 {
                     _SR_Document_Approval_Status_Name = "Approved";
                     _Doc_Status_Color = "#708090";
                 }
-                else if (_SR_Document_Approval_Status_Id == 4)
+                else if (_SR_Document_Approval_Status_Id == (int)Document_status.Rejected)
                 {
                     _SR_Document_Approval_Status_Name = "Rejected";
                     _Doc_Status_Color = "#708090";
                 }
 
-                else if (_SR_Document_Approval_Status_Id == 5)
+                else if (_SR_Document_Approval_Status_Id == (int)Document_status.Released)
                 {
                     _SR_Document_Approval_Status_Name = "Released";
                     _Doc_Status_Color = "#708090";

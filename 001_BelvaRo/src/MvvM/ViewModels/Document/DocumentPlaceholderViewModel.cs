@@ -18,6 +18,7 @@ using BelvaRo.DependencyServices.Notification;
 using BelvaRo.DependencyServices.Download;
 using BelvaRo.OfflineManager;
 using BelvaRo.DL.SQLite.Tables;
+using BelvaRo.Enums;
 using System.Linq.Expressions;
 
 namespace BelvaRo.MvvM.ViewModels.Document
@@ -440,7 +441,7 @@ namespace BelvaRo.MvvM.ViewModels.Document
 
             Ops.Add(AppResources.Info);
             var enableSts = Convert.ToString(Enable) != "0" && Convert.ToString(Enable).ToLower() !="false";
-            var docSts = SrDocApprovalStatusId.ToString() != 5.ToString();
+            var docSts = SrDocApprovalStatusId.ToString() != ((int)Document_status.Released).ToString();
             if (enableSts && docSts )
             {
                 Ops.Add(AppResources.Upload);

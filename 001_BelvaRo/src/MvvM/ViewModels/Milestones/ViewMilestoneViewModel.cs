@@ -797,17 +797,17 @@ namespace BelvaRo.MvvM.ViewModels.Milestones
             {
                 new PickerDictionary
                 {
-                    ID = 1,
+                    ID = (int)PickerDictionary.Milestone_Status.Active,
                     Name =AppResources.Active
                 },
                 new PickerDictionary
                 {
-                    ID = 2,
+                    ID = (int)PickerDictionary.Milestone_Status.OnHold,
                     Name =AppResources.OnHold
                 },
                 new PickerDictionary
                 {
-                    ID = 3,
+                    ID = (int)PickerDictionary.Milestone_Status.CancelledNA,
                     Name =AppResources.CancelledNA
                 }
             };

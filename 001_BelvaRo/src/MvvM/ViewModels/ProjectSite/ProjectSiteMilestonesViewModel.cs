@@ -902,9 +902,9 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                             // The held status is copied to only one later milestone. MS_E gets it
                             // if MS_E is not on hold; otherwise MS_F gets it if MS_F is not on
                             // hold.
-                            if (type == "MS_B" && MS_E_Milestone.SR_Milestone_Status_ID != 2)
+                            if (type == "MS_B" && MS_E_Milestone.SR_Milestone_Status_ID != (int)PickerDictionary.Milestone_Status.OnHold)
                                 MS_E_Milestone.Milestone_Status = MS_E_Milestone._Old_Milestone_Status = _CurrentMilestone.Milestone_Status;
-                            else if (type == "MS_B" && MS_F_Milestone.SR_Milestone_Status_ID != 2)
+                            else if (type == "MS_B" && MS_F_Milestone.SR_Milestone_Status_ID != (int)PickerDictionary.Milestone_Status.OnHold)
                                 MS_F_Milestone.Milestone_Status = MS_F_Milestone._Old_Milestone_Status = _CurrentMilestone.Milestone_Status;
                         }
                     }
@@ -1708,9 +1708,9 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
         {
             var _MilestoneID = CurrentMilestone.SR_Project_Site_Task_Milestone_ID.ToString();
             var selectedValue = CurrentMilestone.Milestone_Status.ID;
-            // Putting a milestone on hold (status ID 2) always needs a reason code. Any other
-            // status is saved directly.
-            if (selectedValue == 2)
+            // Putting a milestone on hold always needs a reason code. Any other status is saved
+            // directly.
+            if (selectedValue == (int)PickerDictionary.Milestone_Status.OnHold)
             {
                 var _MilestoneStatusE = MS_E_Milestone.SR_Milestone_Status_ID;
                 var _MilestoneStatusF = MS_F_Milestone.SR_Milestone_Status_ID;
@@ -1719,13 +1719,13 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
                 // is not on hold; otherwise it goes to MS_F if MS_F is not on hold. The hold then
                 // applies to both IDs, joined with a comma. For example, task-milestone IDs 12 and
                 // 15 give "12,15".
-                if (type == "MS_B" && _MilestoneStatusE != 2)
+                if (type == "MS_B" && _MilestoneStatusE != (int)PickerDictionary.Milestone_Status.OnHold)
                 {
                     _MileStoneType = "MS_B,MS_E";
                     var _iD = MS_E_Milestone.SR_Project_Site_Task_Milestone_ID;
                     _MilestoneID = _MilestoneID + "," + _iD;
                 }
-                else if (type == "MS_B" && _MilestoneStatusF != 2)
+                else if (type == "MS_B" && _MilestoneStatusF != (int)PickerDictionary.Milestone_Status.OnHold)
                 {
                     // The type list names the two milestones whose IDs are in _MilestoneID.
                     // InitProjectSiteMilestone walks this list when the reason is accepted.
@@ -1799,10 +1799,10 @@ namespace BelvaRo.MvvM.ViewModels.ProjectSite
         /// <returns>The milestone status.</returns>
         private List<PickerDictionary> FillMilestoneStatus()
         {
-            // IDs must match SR_Milestone_Status_ID from the server: 1 is Active and 2 is OnHold.
-            // Status checks throughout this class test for 2.
-            return new List<PickerDictionary>() { new PickerDictionary(){ID = 1, Name = AppResources.Active},
-                 new PickerDictionary(){ID = 2, Name = AppResources.OnHold} };
+            // IDs must match SR_Milestone_Status_ID from the server. Status checks throughout this
+            // class test for OnHold.
+            return new List<PickerDictionary>() { new PickerDictionary(){ID = (int)PickerDictionary.Milestone_Status.Active, Name = AppResources.Active},
+                 new PickerDictionary(){ID = (int)PickerDictionary.Milestone_Status.OnHold, Name = AppResources.OnHold} };
         }
 
         /// <summary>
